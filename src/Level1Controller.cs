@@ -101,7 +101,7 @@ public class Level1Controller : LevelController
             {
                 item.gameObject.SetActive(false);
             }
-            showUGUIParticle("prefeb/dressParticle", canvas);
+            showUGUIParticle("prefeb/dressParticle", canvas, Vector3.zero);
             stir.gameObject.SetActive(true);
             stirTrack = stir.AnimationState.SetAnimation(0, "jiaoban", true);
             AudioManager.Instance.PlaySoundEffect("sounds/levels/level1/stir");
