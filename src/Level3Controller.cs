@@ -225,11 +225,11 @@ public class Level3Controller : LevelController
                     CollisionScale();
                 if (choosName == "soap"&& soapIndex==1)
                 {
-                    // Runs only on the first soap drag, while cantUse is still empty. Items that
+                    // Runs only on the first soap drag, while the bar is still hidden. Items that
                     // are already off are recorded in cantUse so they stay off afterwards. All the
                     // others are locked so only item 1 is usable until the bubbles are towelled
                     // away.
-                    if (cantUse.Count == 0)
+                    if (!progressBar.enabled)
                     {
                         mask.showMaskGraphic = true;
                         progressBar.enabled = true;

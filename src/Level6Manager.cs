@@ -5,6 +5,7 @@ using Spine;
 
 public class Level6Manager : BaseLevelManager
 {
+    bool isMap = true;
 	/// <summary>
 	/// Listens for "jump2End", which Level6Controller posts when Next is clicked.
 	/// </summary>
@@ -24,7 +25,8 @@ public class Level6Manager : BaseLevelManager
 
     private void Jump2End(Notification no)
     {
-        // Preloads the next scene's texture, then AfterCacheLoaded changes the scene.
+        // Preloads the ending's texture; with isMap cleared, AfterCacheLoaded opens the ending, not the map.
+        isMap = false;
         string[] paths = { "SpineRes/elissa/skeleton.png" };
         ResManager.AssetType[] assetTypes = { ResManager.AssetType.Texture2D };
         this.loadNextCache(paths, assetTypes);
@@ -32,6 +34,11 @@ public class Level6Manager : BaseLevelManager
 
     protected override void AfterCacheLoaded()
     {
+        if (isMap)
+        {
+            base.AfterCacheLoaded();
+            return;
+        }
         SceneManager.LoadScene(MyScenesConfigs.Level6EndingScene);
     }
 }

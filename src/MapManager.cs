@@ -33,10 +33,6 @@ public class MapManager : BaseSceneManager {
 		this.loadNextCache(url, type);
 
 		BaseSceneManager.prevSceneName = "GuideScene";
-
-		// Loads GuideScene at once without waiting for the cache; AfterCacheLoaded may later load
-		// it again.
-		UnityEngine.SceneManagement.SceneManager.LoadScene("GuideScene");
 	}
 
 	public void OnHomeClicked()

@@ -35,7 +35,7 @@ public class ScrollViewLockManager : MonoBehaviour
     void Start()
     {
         SingleTon<NotificationCenter>.Instance.AddNotificationEvent("event_unlock_level", OnUnlocked);
-        SingleTon<NotificationCenter>.Instance.AddNotificationEvent("event_unlock_content", OnUnlocked);
+        SingleTon<NotificationCenter>.Instance.AddNotificationEvent("event_unlock_content", OnContentUnlocked);
     }
 
     /// <summary>
@@ -64,7 +64,7 @@ public class ScrollViewLockManager : MonoBehaviour
     void OnDestroy()
     {
         SingleTon<NotificationCenter>.Instance.RemoveNotificationEvent("event_unlock_level", OnUnlocked);
-        SingleTon<NotificationCenter>.Instance.RemoveNotificationEvent("event_unlock_content", OnUnlocked);
+        SingleTon<NotificationCenter>.Instance.RemoveNotificationEvent("event_unlock_content", OnContentUnlocked);
         if (m_lockEvent != null)
         {
             SingleTon<NotificationCenter>.Instance.RemoveNotificationEvent(m_lockEvent, OnLockClicked);
@@ -124,6 +124,15 @@ public class ScrollViewLockManager : MonoBehaviour
     }
 
     void OnUnlocked(Notification notification)
+    {
+        refreshLock();
+    }
+
+    /// <summary>
+    /// A handler of its own: NotificationCenter drops a pair whose handler is already listed under
+    /// any name, so one handler for both notices would miss the second on every list but the first.
+    /// </summary>
+    void OnContentUnlocked(Notification notification)
     {
         refreshLock();
     }

@@ -34,7 +34,7 @@ namespace Example.Scenes
                 var image = B.Img("dragImage", null, 0, 0, 120, 120);
                 image.raycastTarget = false;
                 image.gameObject.AddComponent<UGUIDrag>();
-                image.gameObject.AddComponent<CollisionTriggerTool>();
+                image.gameObject.AddComponent<CollisionTriggerTool>().toolTipsPrefabPath = "";
                 return image.gameObject;
             });
         }
@@ -63,6 +63,7 @@ namespace Example.Scenes
             scroll.horizontal = false;
             scroll.vertical = true;
             var content = B.Rect("content", list, 0, 450, 134, 900);
+            ((RectTransform)content.transform).pivot = new Vector2(0.5f, 1);
             var layout = content.AddComponent<VerticalLayoutGroup>();
             layout.spacing = 10;
             scroll.content = (RectTransform)content.transform;
@@ -76,7 +77,7 @@ namespace Example.Scenes
             locks.lockedIndexes = locked ?? new int[0];
             if (name == "scroll2")
             {
-                B.Btn("back", list, 0, -480, 80, 60, null);
+                B.Btn("back", list, 0, -410, 80, 60, null);
             }
             return scroll;
         }
