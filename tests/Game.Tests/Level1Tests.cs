@@ -49,6 +49,16 @@ namespace Game.Tests
             Assert.Equal(2, AppConfigs.getLevelLockNum());
         }
 
+        [Fact]
+        public void TheMapButtonLeavesTheLevelUnfinished()
+        {
+            Enter();
+            Tap("Canvas/map(Clone)");
+            RunUntilScene("MapScene", 5);
+            Assert.Equal(1, AppConfigs.getLevelLockNum());
+            Assert.False(Logged("[scene] Level1EndingScene"));
+        }
+
         // The drag rules the cups rest on.
 
         [Fact]

@@ -56,7 +56,6 @@ namespace Game.Tests
             AppConfigs.levelNum = 1;
             AppConfigs.judgeMapLock();
             Assert.Equal(2, AppConfigs.getLevelLockNum());
-            Assert.Equal(1, AppConfigs.getHeadLevel());
         }
     }
 

@@ -20,6 +20,7 @@ namespace Game.Tests
             TestHost.StartGame();
             TestHost.RunUntilScene("HomeScene");
             TestHost.Run(2);
+            AppConfigs.levelCount = 4;
             TestHost.Tap("Canvas/playBtn");
             TestHost.RunUntilScene("LoadingScene", 3);
             TestHost.Run(4.3f);
@@ -30,7 +31,10 @@ namespace Game.Tests
             var voices = Engine.Log.Where(l => l.StartsWith("[sound] sounds/openning/")).ToList();
             Assert.Equal(Enumerable.Range(1, 11).Select(i => "[sound] sounds/openning/" + i), voices);
             Assert.Equal(11, TestHost.Count("[text] "));
-            Assert.True(TestHost.Logged("[music] sounds/bg/home+map"));
+            var map = Engine.Log.IndexOf("[scene] MapScene");
+            Assert.Contains("[music] sounds/bg/home+map", Engine.Log.Skip(map));
+            TestHost.Run(1);
+            Assert.Contains("[prefab] RateUsWhy", Engine.Log.Skip(map));
             Assert.Equal("1_1", Icon(1).sprite.name);
             Assert.Equal(new[] { "3_2", "3_3", "3_4", "3_5", "3_6" }, Enumerable.Range(2, 5).Select(i => Icon(i).sprite.name));
             Assert.Equal(Icon(1).transform.localPosition + new Vector3(0, 60, 0), Head());
