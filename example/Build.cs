@@ -1,6 +1,4 @@
 // Small helpers the scene and prefab builders use to lay out objects as the Unity editor would.
-using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -120,23 +118,6 @@ namespace Example
             Camera();
             EventSystem();
             return Canvas();
-        }
-
-        /// <summary>Sets a field the editor would set, public or serialized private.</summary>
-        public static void Set(object target, string field, object value)
-        {
-            var type = target.GetType();
-            while (type != null)
-            {
-                var f = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-                type = type.BaseType;
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InBack, OutBack, InQuart, OutQuart, OutElastic }
+    public enum Ease { Linear, InBack, OutBack, InQuart, OutQuart, OutElastic }
 
     public enum RotateMode { FastBeyond360 }
 

@@ -1,5 +1,4 @@
 // Stands in for the UI particle renderer Particle2DUGUI: plain, Play() is reported.
-using System;
 using StubEngine;
 using UnityEngine;
 
@@ -8,7 +7,7 @@ public partial class Particle2DUGUI : MonoBehaviour
 {
     public RectTransform rectTransform
     {
-        get { return transform as RectTransform ?? gameObject.AddComponent<RectTransform>(); }
+        get { return transform as RectTransform; }
     }
 
     public void Play()

@@ -15,7 +15,6 @@ public partial class PluginManager
     static PluginManager s_instance;
 
     readonly List<Timer> timers = new List<Timer>();
-    Action<string, int, bool> pendingReward;
 
     public readonly InternalSdk internalSDk = new InternalSdk();
     public readonly MoreGame moreGame = new MoreGame();
@@ -87,11 +86,10 @@ public partial class PluginManager
         });
     }
 
-    // No reward video is ever ready: the cross-promotion shows and the callback is kept, never called.
+    // No reward video is ever ready: the cross-promotion shows and the callback is never called.
     public void ShowRewardAdOrShowCrossIfRewardNotReady(Action<string, int, bool> callBack)
     {
         Engine.Report("[sdk] ShowRewardAdOrShowCrossIfRewardNotReady: no video ready, cross-promotion shown");
-        pendingReward = callBack;
     }
 
     public void QuitGame()
@@ -119,19 +117,6 @@ public partial class PluginManager
         {
             OnPurchaseSuccessEvent(iapId);
         }
-    }
-
-    // Test only: the last reward video asked for is watched to the end. False if none was asked for.
-    internal bool GrantReward(string itemName = "video", int amount = 1)
-    {
-        Action<string, int, bool> callBack = pendingReward;
-        pendingReward = null;
-        Engine.Report("[sdk] reward " + (callBack == null ? "not pending" : "granted") + " (test)");
-        if (callBack != null)
-        {
-            callBack(itemName, amount, false);
-        }
-        return callBack != null;
     }
 
     static void Raise(Action action)

@@ -6,7 +6,7 @@ using UnityEngine;
 public partial class RenderTexturePainter : MonoBehaviour
 {
     // Brush radius in screen pixels.
-    public float brushSize = 30f;
+    internal const float BrushSize = 30f;
     public Texture sourceTexture;
     internal readonly List<Vector2> strokes = new List<Vector2>();
 
@@ -16,7 +16,7 @@ public partial class RenderTexturePainter : MonoBehaviour
         Vector2 p = new Vector2(screenPos.x, screenPos.y);
         if (erase)
         {
-            strokes.RemoveAll(s => (s.x - p.x) * (s.x - p.x) + (s.y - p.y) * (s.y - p.y) <= brushSize * brushSize);
+            strokes.RemoveAll(s => (s.x - p.x) * (s.x - p.x) + (s.y - p.y) * (s.y - p.y) <= BrushSize * BrushSize);
         }
         else
         {
@@ -46,8 +46,7 @@ namespace Qarth
 
         public void Drawing(Vector3 screenPos, Camera camera = null)
         {
-            RenderTexturePainter painter = GetComponent<RenderTexturePainter>();
-            float radius = painter ? painter.brushSize : 30f;
+            const float radius = RenderTexturePainter.BrushSize;
             float x, y, w, h;
             ScreenRect(camera ? camera : Camera.main, out x, out y, out w, out h);
             for (int i = 0; i < Cells; i++)

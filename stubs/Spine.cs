@@ -1,4 +1,4 @@
-// Stands in for the Spine skeleton runtime (Spine, Spine.Unity): a blank skeleton whose slots hold colour and an attachment, and timed animation tracks.
+// Stands in for the Spine skeleton runtime (Spine, Spine.Unity): a blank skeleton whose slots hold alpha and an attachment, and timed animation tracks.
 using System;
 using System.Collections.Generic;
 using StubEngine;
@@ -37,7 +37,6 @@ namespace Spine
     {
         public float y;
         public float[] offset = new float[8];
-        internal float[] uvs = new float[8];
 
         public RegionAttachment(string name) : base(name)
         {
@@ -48,26 +47,22 @@ namespace Spine
         public object RendererObject { get; set; }
         public string Path { get; set; }
         public float X { get; set; }
-        public float Y { get { return y; } set { y = value; } }
+        public float Y => y;
         public float Rotation { get; set; }
         public float ScaleX { get; set; }
         public float ScaleY { get; set; }
         public float Width { get; set; }
         public float Height { get; set; }
 
-        // Corners in the order bottom-left, top-left, top-right, bottom-right.
+        // Texture coordinates only matter for drawing, which the blank skeleton does not do.
         public void SetUVs(float u, float v, float u2, float v2, bool rotate)
         {
-            uvs = rotate
-                ? new[] { u2, v2, u, v2, u, v, u2, v }
-                : new[] { u, v2, u, v, u2, v, u2, v2 };
         }
     }
 
     public partial class MeshAttachment : Attachment
     {
         public int[] triangles;
-        internal float[] uvs;
 
         public MeshAttachment(string name) : base(name)
         {
@@ -88,37 +83,19 @@ namespace Spine
         public float RegionU2 { get; set; }
         public float RegionV2 { get; set; }
 
-        // Maps the 0..1 region coordinates into the U/V rectangle of the region on its page.
+        // Texture coordinates only matter for drawing, which the blank skeleton does not do.
         public void UpdateUVs()
         {
-            float[] region = RegionUVs ?? new float[0];
-            float w = RegionU2 - RegionU, h = RegionV2 - RegionV;
-            uvs = new float[region.Length];
-            for (int i = 0; i + 1 < region.Length; i += 2)
-            {
-                if (RegionRotate)
-                {
-                    uvs[i] = RegionU + region[i + 1] * w;
-                    uvs[i + 1] = RegionV + h - region[i] * h;
-                }
-                else
-                {
-                    uvs[i] = RegionU + region[i] * w;
-                    uvs[i + 1] = RegionV + region[i + 1] * h;
-                }
-            }
         }
     }
 
-    // A slot starts white and opaque, showing a placeholder region attachment named after it.
+    // A slot starts opaque, showing a placeholder region attachment named after it.
     public partial class Slot
     {
-        public float r = 1, g = 1, b = 1, a = 1;
-        internal readonly string name;
+        public float a = 1;
 
         internal Slot(string name)
         {
-            this.name = name;
             Attachment = new RegionAttachment(name) { Path = name };
         }
 

@@ -105,18 +105,14 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
 
-        // pivot is given as a fraction of rect and kept in pixels, as Unity does; the name is the texture's.
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        // The name is the texture's; the pivot is not kept, as nothing reads it.
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             return new Sprite
             {
                 texture = texture,
                 rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                pixelsPerUnit = pixelsPerUnit,
                 objName = texture != null ? texture.name : "",
             };
         }
@@ -133,11 +129,9 @@ namespace UnityEngine
 
         public Material(Shader shader)
         {
-            this.shader = shader;
             objName = shader != null ? shader.name : "";
         }
 
-        public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
 
         public void SetFloat(string name, float value) => floats[name] = value;
@@ -183,17 +177,16 @@ namespace UnityEngine
         internal override string Describe() => clip != null ? clip.name : null;
     }
 
-    // Plays for `duration` seconds (for ever when `loop`); each Play is reported.
+    // Plays for `duration` seconds; each Play is reported.
     public partial class ParticleSystem : Component
     {
         float startTime;
         bool playing;
 
         public float duration { get; set; } = 1f;
-        public bool loop { get; set; }
         public bool enableEmission { get; set; } = true;
 
-        public bool isPlaying => playing && gameObject.activeInHierarchy && (loop || Time.time - startTime < duration);
+        public bool isPlaying => playing && gameObject.activeInHierarchy && Time.time - startTime < duration;
 
         public void Play()
         {

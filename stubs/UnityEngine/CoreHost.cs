@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace StubEngine
 {
@@ -51,7 +50,7 @@ namespace StubEngine
             DoLoadScene(name);
         }
 
-        public static void Step(float dt = 1f / 60f) => FrameStep(dt);
+        public static void Step() => FrameStep(1f / 60f);
 
         public static void Run(float seconds)
         {

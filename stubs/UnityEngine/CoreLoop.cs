@@ -34,8 +34,6 @@ namespace StubEngine
         internal static string pendingScene, activeScene;
         static bool inEndOfFrame;
 
-        internal static List<GameObject> SceneRoots() => roots.ToList();
-
         // Every scene object, depth-first (parent, then its children in order), active or not.
         internal static List<GameObject> AllObjects()
         {
@@ -276,7 +274,7 @@ namespace StubEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction))
+                if (y is IEnumerator nested)
                 {
                     r.stack.Push(nested);
                     continue;
@@ -303,8 +301,6 @@ namespace StubEngine
             {
                 case WaitForSeconds _:
                     return Time.time + Eps >= r.until;
-                case CustomYieldInstruction c:
-                    return !c.keepWaiting;
                 case YieldInstruction y:
                     return !y.keepWaiting;
                 default:
@@ -414,7 +410,7 @@ namespace StubEngine
         }
 
         // Builds the prefab that `original` belongs to again and returns the part matching `original`.
-        internal static Object Clone(Object original, Transform parent)
+        internal static Object Clone(Object original)
         {
             if (Object.Dead(original))
             {
@@ -442,10 +438,6 @@ namespace StubEngine
                 copy = prefabs[root.prefabPath]();
                 copy.prefabPath = root.prefabPath;
                 copy.name = root.name + "(Clone)";
-                if (parent != null)
-                {
-                    copy.tr.SetParent(parent, false);
-                }
                 Report("[prefab] " + root.prefabPath);
             }
             finally
@@ -627,16 +619,6 @@ namespace UnityEngine
     {
     }
 
-    public abstract partial class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset()
-        {
-        }
-    }
-
     // A running coroutine; yielding it waits until it has finished.
     public partial class Coroutine : YieldInstruction
     {
@@ -658,7 +640,6 @@ namespace UnityEngine
     public partial class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
         internal override bool keepWaiting => !isDone;
     }
 }

@@ -3,9 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using StubEngine;
-using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -50,8 +48,7 @@ namespace UnityEngine
                             string[] p = line.Split('\t');
                             if (p.Length == 3)
                             {
-                                string value = Unescape(p[2]);
-                                data[Unescape(p[1])] = p[0] == "int" ? int.Parse(value) : (object)value;
+                                data[p[1]] = p[0] == "int" ? int.Parse(p[2]) : (object)p[2];
                             }
                         }
                     }
@@ -62,7 +59,7 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static void SetInt(string key, int value) => Data[key] = value;
-        public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static string GetString(string key) => Data.TryGetValue(key, out object v) && v is string s ? s : "";
         public static void SetString(string key, string value) => Data[key] = value ?? "";
         public static bool HasKey(string key) => Data.ContainsKey(key);
 
@@ -73,28 +70,8 @@ namespace UnityEngine
                 return;
             }
             var lines = Data.OrderBy(kv => kv.Key, StringComparer.Ordinal)
-                .Select(kv => (kv.Value is int ? "int" : "string") + "\t" + Escape(kv.Key) + "\t" + Escape(kv.Value.ToString()));
+                .Select(kv => (kv.Value is int ? "int" : "string") + "\t" + kv.Key + "\t" + kv.Value);
             File.WriteAllLines(Engine.PrefsPath, lines);
-        }
-
-        static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-
-        static string Unescape(string s)
-        {
-            var sb = new StringBuilder();
-            for (int i = 0; i < s.Length; i++)
-            {
-                if (s[i] == '\\' && i + 1 < s.Length)
-                {
-                    char c = s[++i];
-                    sb.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c);
-                }
-                else
-                {
-                    sb.Append(s[i]);
-                }
-            }
-            return sb.ToString();
         }
     }
 
@@ -110,19 +87,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => buttonsDown[button];
         public static bool GetMouseButtonUp(int button) => buttonsUp[button];
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-
-        // Moves the pointer; a change of the left button's state sets its Down/Up flag for the next frame.
-        internal static void SetMouse(Vector2 position, bool pressed)
-        {
-            mousePosition = position;
-            if (pressed != buttons[0])
-            {
-                buttons[0] = pressed;
-                (pressed ? buttonsDown : buttonsUp)[0] = true;
-            }
-        }
-
-        internal static void SetKeyDown(KeyCode key) => keysDown.Add(key);
 
         internal static void EndFrame()
         {
@@ -184,13 +148,9 @@ namespace UnityEngine
     {
         internal readonly Dictionary<string, object> statics = new Dictionary<string, object>();
 
-        public AndroidJavaObject(string className, params object[] args)
-        {
-        }
-
         internal static AndroidJavaObject WithStatic(string field, object value)
         {
-            var o = new AndroidJavaObject("");
+            var o = new AndroidJavaObject();
             o.statics[field] = value;
             return o;
         }
@@ -201,11 +161,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public partial class RequireComponent : Attribute
     {
-        internal readonly Type[] types;
+        internal readonly Type type;
 
-        public RequireComponent(Type requiredComponent, Type requiredComponent2 = null, Type requiredComponent3 = null)
+        public RequireComponent(Type requiredComponent)
         {
-            types = new[] { requiredComponent, requiredComponent2, requiredComponent3 };
+            type = requiredComponent;
         }
     }
 
@@ -258,8 +218,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
 
         public void Invoke()
         {
@@ -275,8 +233,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
 
         public void Invoke(T0 arg0)
         {
@@ -291,7 +247,7 @@ namespace UnityEngine.Events
 namespace UnityEngine.Assertions
 {
     // Only named by a using line.
-    public static partial class Assert
+    internal static partial class Assert
     {
     }
 }

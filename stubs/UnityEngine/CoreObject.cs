@@ -46,11 +46,7 @@ namespace UnityEngine
             }
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
-
-        public static Object Instantiate(Object original) => Engine.Clone(original, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
     }
 
     public partial class Component : Object
@@ -67,12 +63,6 @@ namespace UnityEngine
             set => go.name = value;
         }
 
-        public string tag
-        {
-            get => go.tag;
-            set => go.tag = value;
-        }
-
         // Whether the component counts as switched on (Behaviour/Renderer enabled); plain components always are.
         internal virtual bool Enabled => true;
 
@@ -80,8 +70,7 @@ namespace UnityEngine
         internal virtual string Describe() => null;
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
@@ -205,12 +194,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type need in req.types)
+                if (GetComponent(req.type) == null)
                 {
-                    if (need != null && GetComponent(need) == null)
-                    {
-                        AddComponent(need);
-                    }
+                    AddComponent(req.type);
                 }
             }
             var c = (Component)Activator.CreateInstance(type, true);
@@ -244,9 +230,9 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = GetComponentsInChildren<T>();
             return all.Length > 0 ? all[0] : default(T);
         }
 
@@ -302,8 +288,6 @@ namespace UnityEngine
                 Engine.Report("[error] SendMessage " + methodName + " has no receiver on " + name);
             }
         }
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         // "name" anywhere (roots first), "a/b" a path, "/a/b" a path from a root; active objects only.
         public static GameObject Find(string name)

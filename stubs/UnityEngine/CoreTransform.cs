@@ -33,23 +33,13 @@ namespace UnityEngine
             set => localEuler = value;
         }
 
-        public Quaternion localRotation
-        {
-            get => Quaternion.Euler(localEulerAngles);
-            set => localEuler = value.eulerAngles;
-        }
-
         public Vector3 eulerAngles
         {
             get => Normalize(new Vector3(localEuler.x, localEuler.y, WorldZ()));
             set => localEuler = new Vector3(value.x, value.y, value.z - (parentT != null ? parentT.WorldZ() : 0));
         }
 
-        public Quaternion rotation
-        {
-            get => Quaternion.Euler(eulerAngles);
-            set => eulerAngles = value.eulerAngles;
-        }
+        public Quaternion rotation => Quaternion.Euler(eulerAngles);
 
         public Vector3 position
         {
@@ -202,7 +192,5 @@ namespace UnityEngine
             get => new Vector2(localPos.x, localPos.y);
             set => localPos = new Vector3(value.x, value.y, localPos.z);
         }
-
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
     }
 }

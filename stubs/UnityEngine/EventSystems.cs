@@ -1,6 +1,4 @@
 // Stand-in for Unity's EventSystem (UnityEngine.EventSystems): event system, pointer data, handler interfaces.
-using System;
-using System.Collections.Generic;
 using StubEngine;
 
 namespace UnityEngine.EventSystems
@@ -40,87 +38,38 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public partial class BaseEventData
+    // The left button or a touch: the only pointer the host has.
+    public partial class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
-    }
-
-    public partial class PointerEventData : BaseEventData
-    {
-        public enum InputButton
-        {
-            Left,
-            Right,
-            Middle
-        }
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
-
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
         public bool dragging { get; set; }
         public bool eligibleForClick { get; set; }
-        public InputButton button { get; set; }
-        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
     }
 
-    public partial struct RaycastResult
-    {
-        public GameObject gameObject;
-        public Vector2 screenPosition;
-        public Vector3 worldPosition;
-    }
-
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler : IEventSystemHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
-    }
-
-    public interface IBeginDragHandler : IEventSystemHandler
+    public interface IBeginDragHandler
     {
         void OnBeginDrag(PointerEventData eventData);
     }
 
-    public interface IDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
         void OnDrag(PointerEventData eventData);
     }
 
-    public interface IEndDragHandler : IEventSystemHandler
+    public interface IEndDragHandler
     {
         void OnEndDrag(PointerEventData eventData);
     }

@@ -96,33 +96,26 @@ namespace StubEngine
     internal static class UiPointer
     {
         private static PointerEventData s_Data;
-        private static readonly List<GameObject> s_Hovered = new List<GameObject>();
 
         static UiPointer()
         {
-            Engine.Resetting += () =>
-            {
-                s_Data = null;
-                s_Hovered.Clear();
-            };
+            Engine.Resetting += () => s_Data = null;
         }
 
         internal static void Press(Vector2 s)
         {
-            PointerEventData d = new PointerEventData(EventSystem.current);
+            PointerEventData d = new PointerEventData();
             s_Data = d;
             d.position = s;
             d.pressPosition = s;
             d.eligibleForClick = true;
-            GameObject hit = Hit(d, s);
-            d.pointerPressRaycast = d.pointerCurrentRaycast;
+            GameObject hit = UiGeometry.Raycast(s);
             if (hit == null)
             {
                 return;
             }
             GameObject pressed = ExecuteHierarchy<IPointerDownHandler>(hit, h => h.OnPointerDown(d));
             d.pointerPress = pressed != null ? pressed : GetHandler<IPointerClickHandler>(hit);
-            d.rawPointerPress = hit;
             d.pointerDrag = GetHandler<IDragHandler>(hit);
         }
 
@@ -133,9 +126,7 @@ namespace StubEngine
             {
                 return;
             }
-            d.delta = s - d.position;
             d.position = s;
-            Hit(d, s);
             if (d.pointerDrag == null)
             {
                 return;
@@ -154,15 +145,13 @@ namespace StubEngine
             // A drag taken by another object than the pressed one cancels the press (no click).
             if (d.pointerPress != d.pointerDrag)
             {
-                Execute<IPointerUpHandler>(d.pointerPress, h => h.OnPointerUp(d));
                 d.eligibleForClick = false;
                 d.pointerPress = null;
-                d.rawPointerPress = null;
             }
             Execute<IDragHandler>(d.pointerDrag, h => h.OnDrag(d));
         }
 
-        // Up to the pressed object, click if released over the same click handler, then end-drag.
+        // Click if released over the pressed click handler, then end-drag.
         internal static void Release(Vector2 s)
         {
             PointerEventData d = s_Data;
@@ -171,64 +160,20 @@ namespace StubEngine
                 return;
             }
             s_Data = null;
-            d.delta = s - d.position;
             d.position = s;
-            GameObject hit = Hit(d, s);
-            Execute<IPointerUpHandler>(d.pointerPress, h => h.OnPointerUp(d));
-            GameObject clickHandler = GetHandler<IPointerClickHandler>(hit);
+            GameObject clickHandler = GetHandler<IPointerClickHandler>(UiGeometry.Raycast(s));
             if (d.pointerPress != null && d.pointerPress == clickHandler && d.eligibleForClick)
             {
                 Execute<IPointerClickHandler>(d.pointerPress, h => h.OnPointerClick(d));
             }
             d.eligibleForClick = false;
             d.pointerPress = null;
-            d.rawPointerPress = null;
             if (d.pointerDrag != null && d.dragging)
             {
                 Execute<IEndDragHandler>(d.pointerDrag, h => h.OnEndDrag(d));
             }
             d.dragging = false;
             d.pointerDrag = null;
-            Hover(d, null);
-        }
-
-        private static GameObject Hit(PointerEventData d, Vector2 s)
-        {
-            GameObject hit = UiGeometry.Raycast(s);
-            RaycastResult r = new RaycastResult();
-            r.gameObject = hit;
-            r.screenPosition = s;
-            r.worldPosition = UiGeometry.ScreenToWorld(s);
-            d.pointerCurrentRaycast = r;
-            Hover(d, hit);
-            return hit;
-        }
-
-        // Exit to the objects no longer under the pointer, enter to the new ones (hit and its parents).
-        private static void Hover(PointerEventData d, GameObject hit)
-        {
-            List<GameObject> now = new List<GameObject>();
-            for (Transform t = hit != null ? hit.transform : null; t != null; t = t.parent)
-            {
-                now.Add(t.gameObject);
-            }
-            foreach (GameObject go in s_Hovered)
-            {
-                if (go != null && !now.Contains(go))
-                {
-                    Execute<IPointerExitHandler>(go, h => h.OnPointerExit(d));
-                }
-            }
-            d.pointerEnter = hit;
-            foreach (GameObject go in now)
-            {
-                if (!s_Hovered.Contains(go))
-                {
-                    Execute<IPointerEnterHandler>(go, h => h.OnPointerEnter(d));
-                }
-            }
-            s_Hovered.Clear();
-            s_Hovered.AddRange(now);
         }
 
         private static List<T> Handlers<T>(GameObject go) where T : class

@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public abstract partial class Collider2D : Behaviour
     {
-        public Vector2 offset { get; set; }
-
         public abstract Bounds bounds { get; }
 
         internal abstract bool OverlapPoint(Vector2 p);
@@ -42,7 +40,7 @@ namespace UnityEngine
                 float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
                 for (int i = 0; i < 4; i++)
                 {
-                    Vector2 w = UiGeometry.ToWorld(transform, new Vector2(offset.x + (i < 2 ? -hx : hx), offset.y + (i % 2 == 0 ? -hy : hy)));
+                    Vector2 w = UiGeometry.ToWorld(transform, new Vector2(i < 2 ? -hx : hx, i % 2 == 0 ? -hy : hy));
                     minX = Math.Min(minX, w.x);
                     minY = Math.Min(minY, w.y);
                     maxX = Math.Max(maxX, w.x);
@@ -55,13 +53,13 @@ namespace UnityEngine
         internal override bool OverlapPoint(Vector2 p)
         {
             Vector2 l;
-            return UiGeometry.ToLocal(transform, p, out l) && Math.Abs(l.x - offset.x) <= m_Size.x / 2 && Math.Abs(l.y - offset.y) <= m_Size.y / 2;
+            return UiGeometry.ToLocal(transform, p, out l) && Math.Abs(l.x) <= m_Size.x / 2 && Math.Abs(l.y) <= m_Size.y / 2;
         }
 
         internal override bool OverlapCircle(Vector2 c, float r)
         {
             Vector3 s = transform.lossyScale;
-            Vector2 centre = UiGeometry.ToWorld(transform, offset);
+            Vector3 centre = transform.position;
             Vector2 d = UiGeometry.Rotate(new Vector2(c.x - centre.x, c.y - centre.y), -transform.rotation.eulerAngles.z);
             float hx = Math.Abs(m_Size.x * s.x) / 2, hy = Math.Abs(m_Size.y * s.y) / 2;
             float dx = d.x - Math.Max(-hx, Math.Min(hx, d.x)), dy = d.y - Math.Max(-hy, Math.Min(hy, d.y));
@@ -79,11 +77,6 @@ namespace UnityEngine
             set { m_Radius = value; }
         }
 
-        private Vector2 Centre
-        {
-            get { return UiGeometry.ToWorld(transform, offset); }
-        }
-
         // Unity scales the radius by the larger of the x and y scales.
         private float WorldRadius
         {
@@ -98,9 +91,8 @@ namespace UnityEngine
         {
             get
             {
-                Vector2 c = Centre;
                 float d = WorldRadius * 2;
-                return new Bounds(new Vector3(c.x, c.y, transform.position.z), new Vector3(d, d, 0));
+                return new Bounds(transform.position, new Vector3(d, d, 0));
             }
         }
 
@@ -111,7 +103,7 @@ namespace UnityEngine
 
         internal override bool OverlapCircle(Vector2 c, float r)
         {
-            Vector2 o = Centre;
+            Vector3 o = transform.position;
             float dx = c.x - o.x, dy = c.y - o.y, R = WorldRadius + r;
             return dx * dx + dy * dy <= R * R;
         }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UI (UnityEngine.UI): graphics, buttons, toggles, scroll rect, mask, layout groups.
-using System;
 using System.Collections.Generic;
 using System.Text;
 using StubEngine;
@@ -32,22 +31,14 @@ namespace UnityEngine.UI
         {
             get { return transform as RectTransform ?? GetComponent<RectTransform>(); }
         }
-
-        public virtual void SetNativeSize()
-        {
-        }
     }
 
-    public abstract partial class MaskableGraphic : Graphic
-    {
-    }
-
-    public partial class Image : MaskableGraphic
+    public partial class Image : Graphic
     {
         public Sprite sprite { get; set; }
 
         // Unity: the sprite's pixel size (sprite and canvas both at 100 pixels per unit).
-        public override void SetNativeSize()
+        public void SetNativeSize()
         {
             if (sprite == null)
             {
@@ -64,7 +55,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public partial class Text : MaskableGraphic
+    public partial class Text : Graphic
     {
         private string m_Text = "";
 
@@ -97,10 +88,9 @@ namespace UnityEngine.UI
         }
     }
 
-    public partial class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
+    public partial class Selectable : UIBehaviour, IPointerDownHandler
     {
         private bool m_Interactable = true;
-        private Image m_Image;
 
         public bool interactable
         {
@@ -111,8 +101,7 @@ namespace UnityEngine.UI
         // Unity: the target graphic, which defaults to the Graphic on the same object.
         public Image image
         {
-            get { return m_Image != null ? m_Image : GetComponent<Image>(); }
-            set { m_Image = value; }
+            get { return GetComponent<Image>(); }
         }
 
         public virtual bool IsInteractable()
@@ -120,12 +109,8 @@ namespace UnityEngine.UI
             return m_Interactable;
         }
 
-        // Unity only updates the visual state here; kept because they decide which object is pressed.
+        // Unity only updates the visual state here; kept because it decides which object is pressed.
         public virtual void OnPointerDown(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
         {
         }
 
@@ -141,17 +126,16 @@ namespace UnityEngine.UI
         {
         }
 
-        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+        private readonly ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick
         {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+            if (!IsActive() || !IsInteractable())
             {
                 return;
             }
@@ -184,7 +168,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+            if (!IsActive() || !IsInteractable())
             {
                 return;
             }
@@ -208,7 +192,6 @@ namespace UnityEngine.UI
     public partial class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public RectTransform content;
-        public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
 
@@ -218,7 +201,7 @@ namespace UnityEngine.UI
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || content == null)
+            if (!IsActive() || content == null)
             {
                 return;
             }
@@ -229,7 +212,7 @@ namespace UnityEngine.UI
 
         public virtual void OnDrag(PointerEventData eventData)
         {
-            if (!m_Dragging || eventData.button != PointerEventData.InputButton.Left || !IsActive() || content == null)
+            if (!m_Dragging || !IsActive() || content == null)
             {
                 return;
             }
@@ -250,10 +233,7 @@ namespace UnityEngine.UI
 
         public virtual void OnEndDrag(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left)
-            {
-                m_Dragging = false;
-            }
+            m_Dragging = false;
         }
 
         // Unity's LateUpdate brings the content back inside the view when it is not dragged.
@@ -267,7 +247,7 @@ namespace UnityEngine.UI
 
         private void Clamp()
         {
-            RectTransform view = viewport != null ? viewport : transform as RectTransform;
+            RectTransform view = transform as RectTransform;
             if (view == null)
             {
                 return;
@@ -312,20 +292,15 @@ namespace UnityEngine.UI
         }
     }
 
+    // Children keep their own sizes (childControlWidth/Height off), stacked from the top left in
+    // order; the layout is redone when a child, a size or the spacing changes. Only the vertical
+    // group is used; the padding is read by the game and stays zero.
     [RequireComponent(typeof(RectTransform))]
-    public abstract partial class LayoutGroup : UIBehaviour
+    public abstract partial class HorizontalOrVerticalLayoutGroup : UIBehaviour
     {
         public RectOffset padding = new RectOffset();
-    }
-
-    // Children keep their own sizes (childControlWidth/Height off), placed from the upper left in
-    // order; the layout is redone when a child, a size, the padding or the spacing changes.
-    public abstract partial class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
         public float spacing;
         private string m_Layout;
-
-        internal abstract bool IsVertical { get; }
 
         private void Update()
         {
@@ -342,8 +317,7 @@ namespace UnityEngine.UI
             List<RectTransform> children = new List<RectTransform>();
             StringBuilder key = new StringBuilder();
             key.Append(self.sizeDelta.x).Append(',').Append(self.sizeDelta.y).Append(',').Append(self.pivot.x).Append(',')
-                .Append(self.pivot.y).Append(',').Append(spacing).Append(',').Append(padding.left).Append(',')
-                .Append(padding.right).Append(',').Append(padding.top).Append(',').Append(padding.bottom);
+                .Append(self.pivot.y).Append(',').Append(spacing);
             for (int i = 0; i < self.childCount; i++)
             {
                 RectTransform c = self.GetChild(i) as RectTransform;
@@ -360,33 +334,18 @@ namespace UnityEngine.UI
                 return;
             }
             m_Layout = k;
-            float left = -self.pivot.x * self.sizeDelta.x + padding.left;
-            float top = (1 - self.pivot.y) * self.sizeDelta.y - padding.top;
-            float pos = 0;
+            float left = -self.pivot.x * self.sizeDelta.x;
+            float top = (1 - self.pivot.y) * self.sizeDelta.y;
             foreach (RectTransform c in children)
             {
                 Vector2 size = c.sizeDelta;
-                float x = left + size.x * c.pivot.x + (IsVertical ? 0 : pos);
-                float y = top - size.y * (1 - c.pivot.y) - (IsVertical ? pos : 0);
-                c.localPosition = new Vector3(x, y, c.localPosition.z);
-                pos += (IsVertical ? size.y : size.x) + spacing;
+                c.localPosition = new Vector3(left + size.x * c.pivot.x, top - size.y * (1 - c.pivot.y), c.localPosition.z);
+                top -= size.y + spacing;
             }
-        }
-    }
-
-    public partial class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        internal override bool IsVertical
-        {
-            get { return false; }
         }
     }
 
     public partial class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
     {
-        internal override bool IsVertical
-        {
-            get { return true; }
-        }
     }
 }
