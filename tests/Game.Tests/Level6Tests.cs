@@ -112,7 +112,9 @@ namespace Game.Tests
             Run(12);
             Assert.True(Logged("[particles] particles_finishlevel"));
             Assert.True(Shown("Canvas/black"));
-            Assert.EndsWith("Mermaid Love Story...", Need("Canvas/black/endText").GetComponent<Text>().text);
+            var typed = Need("Canvas/black/endText").GetComponent<Text>().text;
+            Assert.StartsWith("Now Elissa", typed);
+            Assert.EndsWith("Story...", typed);
             RunUntilScene("MapScene", 15);
             Assert.Equal(7, AppConfigs.getLevelLockNum());
             Assert.DoesNotContain(Engine.Log, l => l.StartsWith("[error]"));
