@@ -67,6 +67,19 @@ namespace Example
             return sr;
         }
 
+        /// <summary>
+        /// The object shows a StreamingAssets sprite once the screen's assets are in: sprite
+        /// <paramref name="key"/> of a sheet, or the whole image when no key is given.
+        /// </summary>
+        public static DynamicAsset Art(GameObject go, string url, string key = null)
+        {
+            var asset = go.AddComponent<DynamicAsset>();
+            asset.url = url;
+            asset.key = key;
+            asset.type = key == null ? ResManager.AssetType.Sprite : ResManager.AssetType.Sprites;
+            return asset;
+        }
+
         public static BoxCollider2D Box(GameObject go, float w, float h)
         {
             var box = go.AddComponent<BoxCollider2D>();

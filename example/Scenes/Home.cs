@@ -28,16 +28,16 @@ namespace Example.Scenes
             manager.showObject = new[] { canvas };
             canvas.AddComponent<HomePageGameController>();
             var ui = canvas.AddComponent<HomePageUIController>();
-            Sheet(B.Img("bg", canvas, 0, 0, 768, 1136), "bg");
+            B.Art(B.Img("bg", canvas, 0, 0, 768, 1136).gameObject, "home/home.xml", "bg");
 
             var logo = B.Img("logo", canvas, 0, 550, 500, 250);
-            Sheet(logo, "logo");
+            B.Art(logo.gameObject, "home/home.xml", "logo");
             ui.logo = logo.transform;
             ui.sound = logo.gameObject.AddComponent<AudioSource>();
             ui.sound.clip = Resources.Load<AudioClip>("sounds/home/logo");
 
             var play = B.Btn("playBtn", canvas, 0, -250, 260, 260, ui.OnPlayClick);
-            Sheet(play.image, "play");
+            B.Art(play.image.gameObject, "home/home.xml", "play");
             play.transform.localScale = Vector3.zero;
             ui.playBtn = play.transform;
             B.Rect("particle", play.gameObject).AddComponent<Particle2DUGUI>();
@@ -45,14 +45,6 @@ namespace Example.Scenes
             B.Btn("rateBtn", canvas, -280, -480, 120, 120, ui.OnRateClick);
             B.Btn("shopBtn", canvas, 280, -480, 120, 120, ui.OnShopClick);
             B.Btn("privacyBtn", canvas, 0, -480, 160, 60, ui.OnPrivacyClick);
-        }
-
-        /// <summary>The home images take their sprites from home/home.xml once the screen's assets are in.</summary>
-        static void Sheet(Image image, string key)
-        {
-            var asset = image.gameObject.AddComponent<DynamicAsset>();
-            asset.url = "home/home.xml";
-            asset.key = key;
         }
 
         static GameObject BuildConfirm()

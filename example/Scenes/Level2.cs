@@ -22,9 +22,7 @@ namespace Example.Scenes
             var game = B.Obj("GameLayer");
             var layer = game.AddComponent<Level2Layer>();
             layer.sound = game.AddComponent<AudioSource>();
-            var bg = B.Spr("bg", game).gameObject.AddComponent<DynamicAsset>();
-            bg.url = "bg/icecreamvan_inside1.jpg";
-            bg.type = ResManager.AssetType.Sprite;
+            B.Art(B.Spr("bg", game).gameObject, "bg/icecreamvan_inside1.jpg");
             var elissa = B.Obj("elissa", game, -1.5f, -2.5f).AddComponent<SkeletonAnimation>();
             var thomas = B.Obj("thomas", game, 6f, -2.5f).AddComponent<SkeletonAnimation>();
             layer.cream = B.Spr("cream", game, 1.5f, -1.5f);
@@ -35,13 +33,7 @@ namespace Example.Scenes
 
             LevelCommon.CollisionLayer(canvas, System.Array.ConvertAll(Items, n => (n, 150f, -150f, 200f, 300f)));
             var controllerGo = B.Rect("Level2Controller", canvas, 0, 0, 768, 1136);
-            var list1 = LevelCommon.List(controllerGo, "scroll1", Items);
-            foreach (var item in list1.content.GetComponentsInChildren<ScrollViewItem>())
-            {
-                var art = item.gameObject.AddComponent<DynamicAsset>();
-                art.url = "levels/level2/level2_banner1.xml";
-                art.key = item.name;
-            }
+            LevelCommon.List(controllerGo, "scroll1", Items, "levels/level2/level2_banner1.xml");
             LevelCommon.List(controllerGo, "scroll2", null);
             var controller = controllerGo.AddComponent<Level2Controller>();
             controller.elissa = elissa;

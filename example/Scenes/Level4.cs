@@ -25,7 +25,7 @@ namespace Example.Scenes
             var canvas = B.Stage();
             var gameLayer = B.Obj("GameLayer");
             var content = B.Obj("content", gameLayer);
-            Show(B.Spr("bg", content).gameObject, "bg/Thomas_room.jpg", ResManager.AssetType.Sprite, null);
+            B.Art(B.Spr("bg", content).gameObject, "bg/Thomas_room.jpg");
             var thomas = B.Obj("thomas", content).AddComponent<SkeletonAnimation>();
             var smoke = B.Spr("smoke", content, 0, 0.6f);
             smoke.enabled = false;
@@ -39,11 +39,7 @@ namespace Example.Scenes
             controller.thomas = thomas;
             controller.smoke = smoke;
             controller.flower = flower;
-            var scroll1 = LevelCommon.List(level, "scroll1", Tools);
-            foreach (var item in scroll1.content.GetComponentsInChildren<ScrollViewItem>())
-            {
-                Show(item.gameObject, Banner, ResManager.AssetType.Sprites, item.name);
-            }
+            LevelCommon.List(level, "scroll1", Tools, Banner);
             LevelCommon.List(level, "scroll2", null);
             LevelCommon.CollisionLayer(canvas, ("dryer", 0, 300, 220, 120), ("clipper", 0, 160, 160, 100),
                 ("fragrance", 0, 60, 160, 80), ("top", 0, -120, 260, 220), ("flower", 200, -60, 100, 100));
@@ -52,14 +48,6 @@ namespace Example.Scenes
             var manager = B.Obj("Level4Manager").AddComponent<BaseLevelManager>();
             manager.newAssets = new[] { new ResManager.Asset(Use, ResManager.AssetType.Sprites, ResManager.AssetPath.StreamingAssets, false) };
             manager.showObject = new[] { gameLayer, level };
-        }
-
-        static void Show(GameObject go, string url, ResManager.AssetType type, string key)
-        {
-            var asset = go.AddComponent<DynamicAsset>();
-            asset.url = url;
-            asset.type = type;
-            asset.key = key;
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace Example.Scenes
             var canvas = B.Stage();
             var gameLayer = B.Obj("GameLayer");
             var content = B.Obj("content", gameLayer);
-            Show(B.Spr("bg", content).gameObject, "bg/swimmingpool.jpg", ResManager.AssetType.Sprite, null);
+            B.Art(B.Spr("bg", content).gameObject, "bg/swimmingpool.jpg");
             var layer = gameLayer.AddComponent<Level5Layer>();
             layer.garbages = new SpriteRenderer[3];
             for (int i = 0; i < 3; i++)
@@ -56,11 +56,7 @@ namespace Example.Scenes
                 controller.juices[i] = B.Spr("juice" + (i + 1), content, 1.9f + 0.3f * i, -0.7f);
                 controller.juices[i].enabled = false;
             }
-            var scroll1 = LevelCommon.List(level, "scroll1", Items);
-            foreach (var item in scroll1.content.GetComponentsInChildren<ScrollViewItem>())
-            {
-                Show(item.gameObject, Dir + "level5_banner1.xml", ResManager.AssetType.Sprites, item.name);
-            }
+            LevelCommon.List(level, "scroll1", Items, Dir + "level5_banner1.xml");
             LevelCommon.List(level, "scroll2", null);
             // Broom targets end in the garbage's number; each target's name holds its list item's.
             LevelCommon.CollisionLayer(canvas, ("chair", -220, 150, 200, 200), ("flamingo", 180, 280, 220, 160),
@@ -80,14 +76,6 @@ namespace Example.Scenes
         static ResManager.Asset Sheet(string file)
         {
             return new ResManager.Asset(Dir + file, ResManager.AssetType.Sprites, ResManager.AssetPath.StreamingAssets, false);
-        }
-
-        static void Show(GameObject go, string url, ResManager.AssetType type, string key)
-        {
-            var asset = go.AddComponent<DynamicAsset>();
-            asset.url = url;
-            asset.type = type;
-            asset.key = key;
         }
 
         static void Ending()

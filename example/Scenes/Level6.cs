@@ -45,9 +45,7 @@ namespace Example.Scenes
         {
             var canvas = B.Stage();
             game = B.Obj("GameLayer");
-            var bg = B.Spr("bg", game).gameObject.AddComponent<DynamicAsset>();
-            bg.url = "bg/necklace.jpg";
-            bg.type = ResManager.AssetType.Sprite;
+            B.Art(B.Spr("bg", game).gameObject, "bg/necklace.jpg");
             elissa = B.Obj("elissa", game, -1.5f, -3f).AddComponent<SkeletonAnimation>();
             rebecca = B.Obj("rebecca", game, 1.5f, -3f).AddComponent<SkeletonAnimation>();
             game.AddComponent<Level6OpenningLayer>().elissa = elissa;
@@ -102,13 +100,7 @@ namespace Example.Scenes
 
             var ui = B.Rect("level", canvas, 0, 0, 768, 1136);
             var level = ui.AddComponent<Level6Controller>();
-            var list1 = LevelCommon.List(ui, "scroll1", Tools);
-            foreach (var item in list1.content.GetComponentsInChildren<ScrollViewItem>())
-            {
-                var art = item.gameObject.AddComponent<DynamicAsset>();
-                art.url = "levels/level6/level6_banner1.xml";
-                art.key = item.name;
-            }
+            LevelCommon.List(ui, "scroll1", Tools, "levels/level6/level6_banner1.xml");
             LevelCommon.List(ui, "scroll2", null);
             // The drill waits off screen (x 752) until a crystal is picked.
             var drill = B.Img("electrodrill", ui, 752, -125, 200, 120);

@@ -54,7 +54,7 @@ namespace Example.Scenes
         /// container per item (the item named after its sprite key), a lock manager, and for scroll2 a
         /// "back" button. The list starts off screen on the left; the level slides it in by 134.
         /// </summary>
-        public static TouchScrollRect List(GameObject controller, string name, IList<string> items, int[] locked = null)
+        public static TouchScrollRect List(GameObject controller, string name, IList<string> items, string sheet = null)
         {
             var list = B.Rect(name, controller, -384 - 67 + 10, 0, 134, 900);
             list.AddComponent<Image>().sprite = B.Blank(name);
@@ -71,10 +71,15 @@ namespace Example.Scenes
             {
                 var container = B.Rect(item + "Container", content, 0, 0, 120, 120);
                 B.Img("ItemBg", container, 0, 0, 120, 120);
-                B.Img(item, container, 0, 0, 120, 120).gameObject.AddComponent<ScrollViewItem>();
+                var image = B.Img(item, container, 0, 0, 120, 120).gameObject;
+                image.AddComponent<ScrollViewItem>();
+                if (sheet != null)
+                {
+                    B.Art(image, sheet, item);
+                }
             }
             var locks = list.AddComponent<ScrollViewLockManager>();
-            locks.lockedIndexes = locked ?? new int[0];
+            locks.lockedIndexes = new int[0];
             if (name == "scroll2")
             {
                 B.Btn("back", list, 0, -410, 80, 60, null);

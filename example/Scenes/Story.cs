@@ -24,9 +24,7 @@ namespace Example.Scenes
         {
             var canvas = B.Stage();
             var background = B.Obj("background").AddComponent<SpriteRenderer>();
-            var sheet = background.gameObject.AddComponent<DynamicAsset>();
-            sheet.url = "openning/openning.xml";
-            sheet.key = "bg";
+            B.Art(background.gameObject, "openning/openning.xml", "bg");
             var controller = canvas.AddComponent<OpeningController>();
             controller.background = background.transform;
             controller.bgs = new[] { B.Blank("story2"), B.Blank("story4"), B.Blank("story5"), B.Blank("story7"), B.Blank("story9") };
