@@ -52,7 +52,8 @@ namespace Example.Scenes
         /// <summary>
         /// A vertical side list under the level controller: content with a layout group holding one
         /// container per item (the item named after its sprite key), a lock manager, and for scroll2 a
-        /// "back" button. The list starts off screen on the left; the level slides it in by 134.
+        /// "back" button at its foot, under a bottom padding, so that scrolled to the end the last entry
+        /// stands above it. The list starts off screen on the left; the level slides it in by 134.
         /// </summary>
         public static TouchScrollRect List(GameObject controller, string name, IList<string> items, string sheet = null)
         {
@@ -66,6 +67,7 @@ namespace Example.Scenes
             ((RectTransform)content.transform).pivot = new Vector2(0.5f, 1);
             var layout = content.AddComponent<VerticalLayoutGroup>();
             layout.spacing = 10;
+            layout.padding.bottom = name == "scroll2" ? 80 : 0;
             scroll.content = (RectTransform)content.transform;
             foreach (var item in items ?? new string[0])
             {

@@ -294,7 +294,8 @@ namespace UnityEngine.UI
 
     // Children keep their own sizes (childControlWidth/Height off), stacked from the top left in
     // order; the layout is redone when a child, a size or the spacing changes. Only the vertical
-    // group is used; the padding is read by the game and stays zero.
+    // group is used; the padding is read by the game when it sizes the content, and only the
+    // host's bottom padding is set, which stacking from the top leaves out.
     [RequireComponent(typeof(RectTransform))]
     public abstract partial class HorizontalOrVerticalLayoutGroup : UIBehaviour
     {

@@ -1,5 +1,6 @@
 // Level 2 (ice cream) from the guide through the talk and the letter to the map, and the gesture
 // rules of the side lists.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Example;
@@ -32,8 +33,16 @@ namespace Game.Tests
             ToLevel(2);
             Run(1);
             Assert.Equal(-307, X("scroll1"), 1);
-            // A drop beside the ice cream does nothing.
-            Engine.Drag(Need(Item("danjuan")), new Vector2(700, 1000));
+            // The roll pulled out sideways and dropped above the list, beside the ice cream, does nothing.
+            var from = Engine.ScreenPointOf(Need(Item("danjuan")));
+            Engine.PointerDown(from);
+            for (int i = 1; i <= 4; i++)
+            {
+                Engine.PointerMove(from + new Vector2(15 * i, 0));
+            }
+            Engine.PointerMove(new Vector2(from.x + 60, 1000));
+            Assert.NotNull(Engine.Find("Canvas/danjuan"));
+            Engine.PointerUp(new Vector2(from.x + 60, 1000));
             Run(1);
             Assert.False(Logged("[prefab] prefeb/ScrollViewContainer"));
             Assert.Equal(-441, X("scroll2"), 1);
@@ -56,9 +65,12 @@ namespace Game.Tests
             Assert.Equal(-441, X("scroll1"), 1);
             Assert.Equal(-307, X("scroll2"), 1);
             Assert.Equal("cream_8", Need(Option("cream_2_8")).GetComponent<Image>().sprite.name);
-            Tap(Option("cream_2_3"));
+            // Scrolled to its end, the list shows its last option above the back button.
+            var top = Engine.ScreenPointOf(Need(Option("cream_2_1")));
+            Engine.Drag(Need(Option("cream_2_1")), top + new Vector2(0, 300));
+            Tap(Option("cream_2_8"));
             Run(1);
-            Assert.Equal("cream_3", Shown("cream").name);
+            Assert.Equal("cream_8", Shown("cream").name);
             Assert.True(Logged("[sound] sounds/levels/level2/choose/"));
 
             var parts = new[] { ("danjuan", "roll"), ("peiliao", "sprinkle"), ("shaozi", "spoon"), ("baozhuang", "papper") };
@@ -123,7 +135,7 @@ namespace Game.Tests
         static void Gesture(string item, float degrees, float length)
         {
             var p = Engine.ScreenPointOf(Need("Canvas/level/scroll1/content/" + item + "Container/" + item));
-            var dir = new Vector2(Mathf.Sin(degrees * Mathf.Deg2Rad), Mathf.Cos(degrees * Mathf.Deg2Rad));
+            var dir = new Vector2(MathF.Sin(degrees * MathF.PI / 180), MathF.Cos(degrees * MathF.PI / 180));
             Engine.PointerDown(p);
             Engine.PointerMove(p + dir * 10.5f);
             Engine.PointerMove(p + dir * (10.5f + length));
@@ -140,7 +152,7 @@ namespace Game.Tests
             var y = list.content.localPosition.y;
             Gesture("c", 55, 13);
             Assert.Equal(2, seen.Count);
-            Assert.Equal(y + 13 * Mathf.Cos(55 * Mathf.Deg2Rad), list.content.localPosition.y, 1);
+            Assert.Equal(y + 13 * MathF.Cos(55 * MathF.PI / 180), list.content.localPosition.y, 1);
             y = list.content.localPosition.y;
             Gesture("c", 65, 13);
             Assert.Equal(new[] { "click 1", "click 1", "pull 2", "end 2" }, seen);
