@@ -54,7 +54,12 @@ namespace Example.Scenes
             level.progressBar = B.Img("bar", progress.gameObject, -285, 0, 290, 24);
             level.progressBar.enabled = false;
             LevelCommon.List(ui, "scroll1", new[] { "xiumeidao", "soap", "eyeshadow", "fendi", "lip" });
-            LevelCommon.List(ui, "scroll2", null);
+            // The looks are decorations; the last two colours of each make-up list stay locked
+            // until all content is bought.
+            var looks = LevelCommon.List(ui, "scroll2", null).GetComponent<ScrollViewLockManager>();
+            looks.isDecoration = true;
+            looks.lockedIndexes = new[] { 6, 7 };
+            looks.lockSprite = B.Blank("lock");
         }
 
         static RenderTexturePainter Painter(string name, GameObject canvas, float x, float y, float w, float h)

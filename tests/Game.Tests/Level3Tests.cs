@@ -1,7 +1,6 @@
 // Level 3: the make-up tools and the dress-up, from the guide after the purchase.
 using System.Collections.Generic;
 using System.Linq;
-using Qarth;
 using Spine;
 using Spine.Unity;
 using StubEngine;
@@ -145,24 +144,35 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LipCoverageGrowsOnlyWithStrokesOverTheLips()
+        public void LockedColoursOpenTheDecorationShopAndOnlyAllContentUnlocksThem()
         {
+            const string Mini = "Canvas/MiniIapPopup(Clone)/container/content/";
             TestHost.ToLevel(3);
             TestHost.Run(2);
-            var checker = TestHost.Need("Canvas/lipPainter").GetComponent<PaintCompleteChecker>();
-            // On the lip target's lower-left corner the strokes land beside the painted area.
-            Use("lip", Rub("lip", 40, 10, 10, -88, -40));
-            Assert.NotEmpty(checker.GetComponent<RenderTexturePainter>().strokes);
-            Assert.Equal(0, checker.Progress);
-            Use("lip", Rub("lip", 40, 10, 10, -30, -20));
-            var once = checker.Progress;
-            Assert.InRange(once, 0.01f, 0.6f);
-            for (int i = 0; i < 3; i++)
-            {
-                Use("lip", Rub("lip", 40, 10, 10, -30, -20));
-            }
-            Assert.Equal(once, checker.Progress);
-            Assert.NotNull(Engine.Find("Canvas/lipPainter"));
+            Use("lip", Sweep("lip", 180, 80));
+            Assert.Null(Engine.Find(List2 + "lip_3_6/lock"));
+            Assert.NotNull(Engine.Find(List2 + "lip_3_7/lock"));
+            TestHost.Need(List2 + "lip_3_8/lock");
+
+            TestHost.Tap(List2 + "lip_3_8");
+            TestHost.Run(1.5f);
+            Assert.Equal(IapPopUp.IapShopType.Full_Decora, TestHost.Need("Canvas/MiniIapPopup(Clone)").GetComponent<IapPopUp>().shopType);
+            Assert.False(TestHost.Need(Mini + "btn_level").activeSelf);
+            TestHost.Tap(Mini + "btn_video");
+            TestHost.Tap(Mini + "btn_content");
+            TestHost.Run(2);
+            Assert.True(TestHost.Logged("[sdk] purchase " + AppConfigs.Iapid_decoration_GOOGLEPLAY + " ended, not paid"));
+            TestHost.Need(List2 + "lip_3_8/lock");
+            Assert.Equal(1, GameConfigs.Instance.elissaData["lip"]);
+
+            PluginManager.Instance.SucceedPurchase(AppConfigs.Iapid_decoration);
+            TestHost.Run(1.5f);
+            Assert.Null(Engine.Find("Canvas/MiniIapPopup(Clone)"));
+            Assert.Null(Engine.Find(List2 + "lip_3_8/lock"));
+            TestHost.Tap(List2 + "lip_3_8");
+            TestHost.Run(1);
+            Assert.Equal(8, GameConfigs.Instance.elissaData["lip"]);
+            Assert.DoesNotContain(Engine.Log, l => l.StartsWith("[error]"));
         }
     }
 }
