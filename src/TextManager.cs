@@ -20,10 +20,9 @@ public class TextManager : MonoBehaviour
     /// </summary>
     public Text text;
     /// <summary>
-    /// Shows the sprite pages (or spriteRenderer does); found on this object when not set.
+    /// Shows the sprite pages; found on this object when not set.
     /// </summary>
     public Image image;
-    public SpriteRenderer spriteRenderer;
     public Action<bool, int> onTextEnd;
 
     private string[] m_words;
@@ -41,10 +40,6 @@ public class TextManager : MonoBehaviour
         if (image == null)
         {
             image = GetComponent<Image>();
-        }
-        if (spriteRenderer == null)
-        {
-            spriteRenderer = GetComponent<SpriteRenderer>();
         }
         if (text)
         {
@@ -141,11 +136,6 @@ public class TextManager : MonoBehaviour
         {
             image.sprite = m_pages[i];
             image.enabled = true;
-        }
-        else if (spriteRenderer)
-        {
-            spriteRenderer.sprite = m_pages[i];
-            spriteRenderer.enabled = true;
         }
     }
 

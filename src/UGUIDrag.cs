@@ -261,25 +261,15 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     }
 
     /// <summary>
-    /// World corners of this object's rect (size times lossy scale, placed by the pivot); an object
-    /// without a RectTransform uses triggerRange around its position.
+    /// World corners of this object's rect: size times lossy scale, placed by the pivot.
     /// </summary>
     void OwnRect(out Vector2 min, out Vector2 max)
     {
         Vector3 scale = transform.lossyScale;
         Vector3 p = transform.position;
-        RectTransform rt = transform as RectTransform;
-        if (rt)
-        {
-            Vector2 size = new Vector2(rt.sizeDelta.x * scale.x, rt.sizeDelta.y * scale.y);
-            min = new Vector2(p.x - size.x * rt.pivot.x, p.y - size.y * rt.pivot.y);
-            max = min + size;
-        }
-        else
-        {
-            Vector2 half = new Vector2(triggerRange.x * scale.x, triggerRange.y * scale.y) * 0.5f;
-            min = new Vector2(p.x, p.y) - half;
-            max = new Vector2(p.x, p.y) + half;
-        }
+        RectTransform rt = (RectTransform)transform;
+        Vector2 size = new Vector2(rt.sizeDelta.x * scale.x, rt.sizeDelta.y * scale.y);
+        min = new Vector2(p.x - size.x * rt.pivot.x, p.y - size.y * rt.pivot.y);
+        max = min + size;
     }
 }

@@ -431,10 +431,6 @@ namespace DG.Tweening
             return new Tweener(t, duration, null, e =>
             {
                 Vector3 v = by * e;
-                if (snapping)
-                {
-                    v = new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z));
-                }
                 t.localPosition += v - done;
                 done = v;
             });

@@ -10,18 +10,10 @@ public partial class RenderTexturePainter : MonoBehaviour
     public Texture sourceTexture;
     internal readonly List<Vector2> strokes = new List<Vector2>();
 
-    // Paints (or with erase, clears) a round dab at a screen point; the strokes stay in screen pixels.
+    // Paints a round dab at a screen point; the strokes stay in screen pixels.
     public void Drawing(Vector3 screenPos, Camera camera = null, bool erase = false)
     {
-        Vector2 p = new Vector2(screenPos.x, screenPos.y);
-        if (erase)
-        {
-            strokes.RemoveAll(s => (s.x - p.x) * (s.x - p.x) + (s.y - p.y) * (s.y - p.y) <= BrushSize * BrushSize);
-        }
-        else
-        {
-            strokes.Add(p);
-        }
+        strokes.Add(new Vector2(screenPos.x, screenPos.y));
     }
 }
 

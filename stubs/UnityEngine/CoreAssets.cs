@@ -38,7 +38,7 @@ namespace UnityEngine
         {
         }
 
-        // Takes the size from a PNG (IHDR) or JPEG (SOF) header.
+        // Takes the size from a PNG (IHDR) header; every image here is PNG data, whatever its name.
         public bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24)
@@ -50,31 +50,6 @@ namespace UnityEngine
                 width = Big(data, 16, 4);
                 height = Big(data, 20, 4);
                 return true;
-            }
-            if (data[0] == 0xFF && data[1] == 0xD8)
-            {
-                int i = 2;
-                while (i + 9 < data.Length)
-                {
-                    if (data[i] != 0xFF)
-                    {
-                        i++;
-                        continue;
-                    }
-                    int marker = data[i + 1];
-                    if (marker == 0xFF || marker == 0xD8 || marker == 0x01 || (marker >= 0xD0 && marker <= 0xD7))
-                    {
-                        i += marker == 0xFF ? 1 : 2;
-                        continue;
-                    }
-                    if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-                    {
-                        height = Big(data, i + 5, 2);
-                        width = Big(data, i + 7, 2);
-                        return true;
-                    }
-                    i += 2 + Big(data, i + 2, 2);
-                }
             }
             return false;
         }

@@ -118,7 +118,7 @@ namespace Game.Tests
                 {
                     var name = ending.background.sprite.name;
                     if (backgrounds.LastOrDefault() != name) backgrounds.Add(name);
-                    grey = Mathf.Max(grey, ending.mat.floats.GetValueOrDefault("_Gray"));
+                    grey = System.Math.Max(grey, ending.mat.floats.GetValueOrDefault("_Gray"));
                 }
                 TestHost.Run(0.05f);
             }

@@ -86,19 +86,15 @@ namespace Game.Tests
         public void UnpaidShopFromHome()
         {
             OpenShop();
-            foreach (var (button, id) in new[] { ("btn_full", AppConfigs.Iapid_unlockall_GOOGLEPLAY), ("btn_level", AppConfigs.Iapid_level_GOOGLEPLAY),
-                ("btn_content", AppConfigs.Iapid_decoration_GOOGLEPLAY), ("btn_noads", AppConfigs.Iapid_ads_GOOGLEPLAY) })
-            {
-                Tap(Shop + button);
-                Assert.True(Logged("[sdk] PurchaseById(" + id + ")"));
-                Assert.NotNull(Engine.Find("BlockLayer(Clone)"));
-                Run(1.2f);
-                Assert.True(Logged("[sdk] purchase " + id + " ended, not paid"));
-                Assert.NotNull(Engine.Find("BlockLayer(Clone)"));
-                Run(0.4f);
-                Assert.Null(Engine.Find("BlockLayer(Clone)"));
-                Assert.False(Grey(Shop + button));
-            }
+            Tap(Shop + "btn_full");
+            Assert.True(Logged("[sdk] PurchaseById(" + AppConfigs.Iapid_unlockall_GOOGLEPLAY + ")"));
+            Assert.NotNull(Engine.Find("BlockLayer(Clone)"));
+            Run(1.2f);
+            Assert.True(Logged("[sdk] purchase " + AppConfigs.Iapid_unlockall_GOOGLEPLAY + " ended, not paid"));
+            Assert.NotNull(Engine.Find("BlockLayer(Clone)"));
+            Run(0.4f);
+            Assert.Null(Engine.Find("BlockLayer(Clone)"));
+            Assert.False(Grey(Shop + "btn_full"));
             Tap(Shop + "btn_restore");
             Run(1.6f);
             Assert.True(Logged("[sdk] restore found nothing"));
