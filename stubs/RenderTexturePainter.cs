@@ -1,6 +1,5 @@
-// Stands in for the painting plug-in (RenderTexturePainter, Qarth.PaintCompleteChecker): brush strokes at screen points and the share of an area they cover.
+// Stands in for the painting plug-in (RenderTexturePainter, Qarth.PaintCompleteChecker): the painter draws nothing, the checker gives the share of an area brush dabs at screen points cover.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public partial class RenderTexturePainter : MonoBehaviour
@@ -8,12 +7,11 @@ public partial class RenderTexturePainter : MonoBehaviour
     // Brush radius in screen pixels.
     internal const float BrushSize = 30f;
     public Texture sourceTexture;
-    internal readonly List<Vector2> strokes = new List<Vector2>();
 
-    // Paints a round dab at a screen point; the strokes stay in screen pixels.
+    // Would paint a round dab at a screen point; nothing is drawn, and PaintCompleteChecker
+    // measures the coverage.
     public void Drawing(Vector3 screenPos, Camera camera = null, bool erase = false)
     {
-        strokes.Add(new Vector2(screenPos.x, screenPos.y));
     }
 }
 

@@ -33,7 +33,7 @@ namespace Game.Tests
             ToLevel(2);
             Run(1);
             Assert.Equal(-307, X("scroll1"), 1);
-            // The roll pulled out sideways and dropped above the list, beside the ice cream, does nothing.
+            // The roll pulled out sideways and dropped near the top, away from the ice cream, does nothing.
             var from = Engine.ScreenPointOf(Need(Item("danjuan")));
             Engine.PointerDown(from);
             for (int i = 1; i <= 4; i++)
