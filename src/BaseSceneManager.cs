@@ -111,14 +111,15 @@ public class BaseSceneManager : MonoBehaviour
     {
         if (newAssets != null && newAssets.Length > 0)
         {
-            // The callback may run after the reset at the end of this method, in which case only
-            // newAssets end up in allAssets.
+            // The callback may run after the reset at the end of this method, so it reads the
+            // cache it was handed here.
+            ResManager.Asset[] cache = cacheAssets;
             ResManager.Instance.LoadGroup(newAssets, (ResManager.Asset[] a) =>
             {
-                if (cacheAssets != null && cacheAssets.Length > 0)
+                if (cache != null && cache.Length > 0)
                 {
-                    allAssets = new ResManager.Asset[newAssets.Length + cacheAssets.Length];
-                    for (int i = 0; i < newAssets.Length + cacheAssets.Length; i++)
+                    allAssets = new ResManager.Asset[newAssets.Length + cache.Length];
+                    for (int i = 0; i < newAssets.Length + cache.Length; i++)
                     {
                         if (i < newAssets.Length)
                         {
@@ -126,7 +127,7 @@ public class BaseSceneManager : MonoBehaviour
                         }
                         else
                         {
-                            allAssets[i] = cacheAssets[i - newAssets.Length];
+                            allAssets[i] = cache[i - newAssets.Length];
                         }
                     }
                 }

@@ -129,9 +129,7 @@ public class Level2Controller : LevelController
 		yield return new WaitForSeconds (3f);
 		bottle.enabled = false;
 		liquid.enabled = false;
-		// This sets every Euler angle to 1 degree, not to zero. The next pour turns another 90
-		// degrees on top of that.
-		bottle.transform.eulerAngles = Vector3.one;
+		bottle.transform.eulerAngles = Vector3.zero;
 
 		bottle.sprite = ResManager.Instance.GetAsset ("levels/level2/level2_use.xml", ResManager.AssetPath.StreamingAssets).sprites ["guozhi_1_1"];
 

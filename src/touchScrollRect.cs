@@ -221,9 +221,8 @@ public class TouchScrollRect : ScrollRect, IPointerClickHandler
     {
         if (sprite != null)
         {
-            // Index 0 is rejected even though items[0] exists, and index == containers.Count gets
-            // past this check.
-            if (index <= 0 || index > containers.Count)
+            // The index is 0-based, like items.
+            if (index < 0 || index >= containers.Count)
             {
                 Debug.LogWarning("你的下标已经越界");
             }
@@ -371,9 +370,11 @@ public class TouchScrollRect : ScrollRect, IPointerClickHandler
             curIndex = getIndexByPosition(beginPosition);
 
             // Movement is classified only after this short wait, on the first OnDrag that follows.
-            StartCoroutine(delayTime());
+            StartCoroutine(delayRoutine = delayTime());
         }
     }
+
+    IEnumerator delayRoutine;
 
     IEnumerator delayTime()
     {
@@ -480,7 +481,7 @@ public class TouchScrollRect : ScrollRect, IPointerClickHandler
             recordTouch = true;
             curIndex = 0;
 
-            StopCoroutine(delayTime());
+            StopCoroutine(delayRoutine);
         }
         isInDrag = false;
 

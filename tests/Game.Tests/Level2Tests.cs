@@ -32,6 +32,9 @@ namespace Game.Tests
         {
             ToLevel(2);
             Run(1);
+            // The level's own sheet, then what the guide cached for it.
+            Assert.Equal(new[] { "levels/level2/level2_use.xml", "levels/level2/level2_banner1.xml", "levels/level2/level2_banner2.xml", "SpineRes/elissa/skeleton.png", "bg/icecreamvan_inside1.jpg" },
+                Need("Level2Manager").GetComponent<Level2Manager>().assets.Select(a => a.url));
             Assert.Equal(-307, X("scroll1"), 1);
             // The roll pulled out sideways and dropped near the top, away from the ice cream, does nothing.
             var from = Engine.ScreenPointOf(Need(Item("danjuan")));
@@ -170,6 +173,17 @@ namespace Game.Tests
             Assert.True(Logged("U cant click it") && Logged("U cant drag it"));
             Gesture("c", 90, 40);
             Assert.Equal(new[] { "pull 2", "end 2" }, seen);
+        }
+
+        [Fact]
+        public void OneItemIsReplacedByItsZeroBasedIndex()
+        {
+            var list = List();
+            var sprite = B.Blank("maojin");
+            list.setData(sprite, 0, "towel");
+            Assert.Equal("maojin", Need("Canvas/level/scroll1/content/aContainer/towel").GetComponent<Image>().sprite.name);
+            list.setData(sprite, 9);
+            Assert.True(Logged("你的下标已经越界"));
         }
     }
 }
