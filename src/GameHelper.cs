@@ -78,16 +78,18 @@ internal class GameHelper : SingleTon<GameHelper>
 			return true;
 		}
 
-		return endAngle > beginAngle ? true : false;
+		// Taken the short way round, so a move across the left side, where the angles wrap between
+		// 180 and -180, keeps its direction.
+		return Mathf.DeltaAngle(beginAngle, endAngle) > 0 ? true : false;
 	}
 
 	/// <summary>
-	/// Angle between begin and end as direction vectors, made negative when judgeClockWise says
+	/// Angle between begin and end as seen from center, made negative when judgeClockWise says
 	/// clockwise; Angle180 keeps the unsigned 0 to 180.
 	/// </summary>
 	public float getRealAngel(Vector2 begin ,Vector2 end ,Vector2 center,Angles angles = Angles.Angle360)
 	{
-		var oldAngel = Vector2.Angle(begin, end);
+		var oldAngel = Vector2.Angle(begin - center, end - center);
 
 		if (angles == Angles.Angle360)
 		{

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// Hub that keeps names and handlers in two parallel lists; entry i of one belongs to entry i of
@@ -26,9 +27,8 @@ public class NotificationCenter:SingleTon<NotificationCenter>
 	public void AddNotificationEvent(string name,NotificationDelegate  notification)
 	{
 		Debug.LogWarning("Add "+notification.Target+"."+notification.Method);
-		// A handler counts as a duplicate if the name and handler each appear anywhere, even in
-		// different pairs.
-		if(names.Contains(name)&&notifications.Contains(notification))
+		// A handler counts as a duplicate only if it is already paired with the same name.
+		if(names.Where((n,i)=>n==name&&notifications[i]==notification).Any())
 		{
 			Debug.Log("重复添加消息");
 		}

@@ -62,11 +62,9 @@ public class UnlockManager
     public void ResetMapLevel()
     {
         PlayerPrefs.SetInt("UnlockMapLevel", 1);
-        // currentLv is written before it is reset to 1, so the saved "CurrentLv" keeps the old
-        // level while memory holds 1.
+        currentLv = 1;
         PlayerPrefs.SetInt("CurrentLv", currentLv);
         PlayerPrefs.Save();
-        currentLv = 1;
     }
 
     public bool GetUnlockFullVersion()

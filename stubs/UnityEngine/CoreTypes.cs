@@ -183,6 +183,13 @@ namespace UnityEngine
 
         public static float Acos(float f) => (float)Math.Acos(f);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
+
+        // The shortest signed turn from current to target, in -180..180.
+        public static float DeltaAngle(float current, float target)
+        {
+            float d = ((target - current) % 360 + 360) % 360;
+            return d > 180 ? d - 360 : d;
+        }
     }
 
     // Seeded so that runs repeat; Engine.Reset seeds it again.

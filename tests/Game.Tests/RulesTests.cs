@@ -48,6 +48,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ResetMapLevelSavesLevelOneThroughARestart()
+        {
+            PlayerPrefs.SetInt("CurrentLv", 4);
+            UnlockManager.instance.Init();
+            UnlockManager.instance.ResetMapLevel();
+            UnlockManager.instance.Init();
+            Assert.Equal(1, UnlockManager.currentLv);
+        }
+
+        [Fact]
         public void JudgeMapLockStepsOnlyWhenThePickedLevelIsTheUnlockedOne()
         {
             AppConfigs.levelNum = 2;
@@ -77,6 +87,13 @@ namespace Game.Tests
             hub.postNotificationEvent("e");
             Assert.Equal(new[] { "a", "b" }, calls);
 
+            // A handler already under one name, added under a name another handler uses.
+            hub.AddNotificationEvent("f", b);
+            hub.AddNotificationEvent("f", a);
+            calls.Clear();
+            hub.postNotificationEvent("f");
+            Assert.Equal(new[] { "b", "a" }, calls);
+
             hub.RemoveNotificationEvent("e", a);
             calls.Clear();
             hub.postNotificationEvent("e");
@@ -105,6 +122,17 @@ namespace Game.Tests
             calls.Clear();
             hub.postNotificationEvent("e");
             Assert.Equal(new[] { "first" }, calls);
+        }
+    }
+
+    public class GameHelperTests
+    {
+        [Fact]
+        public void AnglesAreTakenAroundTheCentre()
+        {
+            var helper = new GameHelper();
+            var centre = new Vector2(100, 100);
+            Assert.Equal(90, Math.Abs(helper.getRealAngel(new Vector2(200, 100), new Vector2(100, 200), centre)), 2);
         }
     }
 
