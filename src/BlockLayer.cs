@@ -14,6 +14,12 @@ public class BlockLayer : MonoBehaviour
         blocks.Add(this);
     }
 
+    // A layer destroyed with its scene leaves the list too.
+    void OnDestroy()
+    {
+        blocks.Remove(this);
+    }
+
     public static void Show(string name = "BlockLayer2")
     {
         Object.Instantiate(Resources.Load<BlockLayer>(name));

@@ -121,7 +121,8 @@ public class CollisionTriggerTool : BaseTool
         // array throws here.
         if (isLayerCollider)
         {
-            colliders =  SingleTon<CollisionManager>.Instance.getCollidersByName(m_drag.name);
+            // The manager gives null once it holds no colliders at all; that means no targets.
+            colliders =  SingleTon<CollisionManager>.Instance.getCollidersByName(m_drag.name) ?? new Collider2D[0];
         }
         else
         {

@@ -234,6 +234,7 @@ public class JuiceGame : BasePopManager
         col = null;
 
         Vector3 cupPosition = cups[index].transform.position;
+        Vector3 mixPosition = mix.transform.localPosition;
 
         blender.transform.DOMove(new Vector3(cupPosition.x + 0.54f, blender.transform.position.y + 1.4f, 0), 1);
         mix.transform.DOMove(new Vector3(cupPosition.x + 0.54f, mix.transform.position.y + 1.4f, 0), 1).OnComplete(delegate
@@ -241,6 +242,7 @@ public class JuiceGame : BasePopManager
             blender.enabled = false;
             mix.enabled = false;
             blender.GetComponent<UGUIDrag>().BackPosition();
+            mix.transform.localPosition = mixPosition;
             mix.sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["mix1"] as Sprite;
 
             // Offset places the pouring cup above and to the right of the target cup.

@@ -82,6 +82,11 @@ public class ScreenCaptureRect : MonoBehaviour
 		// This capture does not update the outputs, so outputs and scaling are left as they are.
 		// The texture is only read here and then destroyed.
 		Texture2D texture2D = this.Capture(false);
+		// With no targets there is no texture, and nothing opaque to count.
+		if (texture2D == null)
+		{
+			return 0f;
+		}
 		Color[] pixels = texture2D.GetPixels();
 		int num = 0;
 		foreach (Color color in pixels)
@@ -147,8 +152,8 @@ public class ScreenCaptureRect : MonoBehaviour
 		Vector2 vector = this.captureSize * 100f;
 		Rect rect = new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
 		// If the zone object is active, its first two children mark opposite corners. Child 0 is
-		// the bottom-left point and child 1 is the top-right point, giving x from child 0 and y
-		// from child 1. If they are swapped, width and height come out negative.
+		// the bottom-left point and child 1 is the top-right point, giving x and y from child 0.
+		// If they are swapped, width and height come out negative.
 		bool activeSelf = this.m_camereZone && this.m_camereZone.activeSelf;
 		if (activeSelf)
 		{
@@ -157,9 +162,9 @@ public class ScreenCaptureRect : MonoBehaviour
 			position = this.renderCamera.WorldToScreenPoint(position);
 			position2 = this.renderCamera.WorldToScreenPoint(position2);
 			rect.x = position.x;
-			rect.y = position2.y;
+			rect.y = position.y;
 			rect.width = position2.x - position.x;
-			rect.height = position.y - position2.y;
+			rect.height = position2.y - position.y;
 		}
 		else
 		{

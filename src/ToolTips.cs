@@ -84,8 +84,8 @@ public class ToolTips : MonoBehaviour {
         this.gameObject.name = name;
 		this.transform.position = pos;
         Vector3 targetPos = pos;
-        // The starting rotation is the current rotation, and FACE_DEFAULT keeps it. Rotate adds to
-        // the current rotation, so calling this again on the same object stacks the angles.
+        // The starting rotation is the current rotation, and FACE_DEFAULT keeps it. Any other
+        // direction replaces it, so calling this again on the same object faces the new way.
         Vector3 dirRotation = this.transform.rotation.eulerAngles;
         float offset = 0.1f;
         float tweenTime = 0.25f;
@@ -122,14 +122,19 @@ public class ToolTips : MonoBehaviour {
             dirRotation = new Vector3(0, 0, 315);
             targetPos = new Vector3(pos.x + offset, pos.y + offset, pos.z);
         }
-        this.transform.Rotate(dirRotation);
+        this.transform.eulerAngles = dirRotation;
 
-        Sequence tweenSeq = DOTween.Sequence();
+        // The bounce of an earlier call stops, so only the new spot drives the position.
+        if (tweenSeq != null)
+            tweenSeq.Kill();
+        tweenSeq = DOTween.Sequence();
         tweenSeq.Append(this.transform.DOMove(targetPos, tweenTime));
         tweenSeq.Append(this.transform.DOMove(pos, tweenTime));
-        // 10000 loops of about 0.5 seconds each come to roughly 83 minutes. The tween is not
-        // stored, so only destroying the object or DOTween.Kill stops it.
+        // 10000 loops of about 0.5 seconds each come to roughly 83 minutes; destroying the object
+        // or the next call stops it.
         tweenSeq.Play().SetLoops(10000);
 
     }
+
+    Sequence tweenSeq;
 }

@@ -337,6 +337,15 @@ namespace DG.Tweening
         }
     }
 
+    public static partial class TweenExtensions
+    {
+        // Stops the tween where it is; nothing more of it runs.
+        public static void Kill(this Tween t)
+        {
+            t.active = false;
+        }
+    }
+
     public static partial class ShortcutExtensions
     {
         static Vector3 Lerp(Vector3 a, Vector3 b, float e)

@@ -166,6 +166,45 @@ namespace Game.Tests
             cap.CaculateTransparentPercent("k");
             Assert.True(Logged("_alphaDic [key]: 0"));
             Assert.Same(shown, cap.outPutSprite.sprite);
+
+            // A zone's first child is its bottom-left corner, the second its top-right one.
+            cap.m_camereZone = B.Obj("zone");
+            B.Obj("bottomLeft", cap.m_camereZone, -1, -0.5f);
+            B.Obj("topRight", cap.m_camereZone, 1, 0.5f);
+            tex = cap.Capture(false);
+            Assert.Equal((200, 100), (tex.width, tex.height));
+            cap.ClearAllCaptureTarget();
+            Assert.Equal(0f, cap.CaculateTransparentPercent("k"));
+            NoErrors();
+        }
+
+        [Fact]
+        public void APointerShownAgainFacesTheNewWay()
+        {
+            ToolTips tips = null;
+            Scene(c => tips = B.Obj("tips").AddComponent<ToolTips>());
+            tips.showIndicator(Vector3.zero, ToolTips.Direction.FACE_RIGHT, "a");
+            tips.showIndicator(Vector3.zero, ToolTips.Direction.FACE_LEFT, "b");
+            Assert.Equal(270, tips.transform.eulerAngles.z, 1);
+        }
+
+        [Fact]
+        public void AToolWhoseTargetsAreAllGoneStillDragsAndResets()
+        {
+            CollisionTriggerTool tool = null;
+            Scene(c =>
+            {
+                Example.Scenes.LevelCommon.CollisionLayer(c, ("cup1", 0, 100, 200, 200));
+                B.Rect("Indicators", c, 0, 0, 768, 1136).AddComponent<Indicators>();
+                var cup = B.Img("cup1", c, 0, -350, 150, 150).gameObject;
+                cup.AddComponent<UGUIDrag>();
+                tool = cup.AddComponent<CollisionTriggerTool>();
+                tool.layerPath = "Canvas/collisionLayer";
+                tool.toolTipsPrefabPath = "";
+            });
+            SingleTon<CollisionManager>.Instance.removeCollider("cup1");
+            Drag("Canvas/cup1", "Canvas/collisionLayer/cup1");
+            tool.ResetStatus();
             NoErrors();
         }
 
