@@ -24,6 +24,11 @@ namespace UnityEngine
         {
         }
 
+        // The linear (colour space) flag that ResManager passes has no effect here.
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height, format, mipChain)
+        {
+        }
+
         public Color[] GetPixels() => new Color[width * height];
 
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
