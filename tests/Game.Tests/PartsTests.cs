@@ -1,4 +1,4 @@
-// Parts no scene of the code places (issue 13), each on a small scene built here.
+// Parts no scene of the code places, each on a small scene built here.
 using System;
 using Example;
 using StubEngine;
