@@ -62,7 +62,7 @@ public class ScreenCaptureRect : MonoBehaviour
 			// The name is hard-coded here. The screenShotLayer field is not read.
 			this.setLayer(item, LayerMask.NameToLayer("ScreenShot"));
 		}
-		Texture2D result = this.Test(capture);
+		Texture2D result = this.RenderCapture(capture);
 		for (int j = 0; j < this._captureList.Count; j++)
 		{
 			Transform parent = this._captureList[j];
@@ -88,28 +88,26 @@ public class ScreenCaptureRect : MonoBehaviour
 			return 0f;
 		}
 		Color[] pixels = texture2D.GetPixels();
-		int num = 0;
+		int opaqueCount = 0;
 		foreach (Color color in pixels)
 		{
 			// Alpha must be above 0.001 to count, so pixels left at the cleared alpha of 0 are
 			// never counted.
-			bool flag = color.a > 0.001f;
-			if (flag)
+			if (color.a > 0.001f)
 			{
-				num++;
+				opaqueCount++;
 			}
 		}
 		UnityEngine.Object.Destroy(texture2D);
-		bool flag2 = !this._alphaDic.ContainsKey(key);
-		if (flag2)
+		if (!this._alphaDic.ContainsKey(key))
 		{
-			this._alphaDic[key] = num;
-			Debug.Log("alphaCount: " + num);
+			this._alphaDic[key] = opaqueCount;
+			Debug.Log("alphaCount: " + opaqueCount);
 			return 1f;
 		}
-		Debug.Log("alphaCount: " + num);
+		Debug.Log("alphaCount: " + opaqueCount);
 		Debug.Log("_alphaDic [key]: " + this._alphaDic[key]);
-		return (float)num / (float)this._alphaDic[key];
+		return (float)opaqueCount / this._alphaDic[key];
 	}
 
 	public void ClearTransparentPercent(string key)
@@ -145,103 +143,93 @@ public class ScreenCaptureRect : MonoBehaviour
 		}
 	}
 
-	private Texture2D Test(bool capture = true)
+	private Texture2D RenderCapture(bool capture = true)
 	{
 		// captureSize is in world units and is scaled by 100 to get pixels. The default of 0.5
 		// gives a 50x50 pixel rect.
-		Vector2 vector = this.captureSize * 100f;
-		Rect rect = new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
+		Vector2 sizeInPixels = this.captureSize * 100f;
+		Rect rect = new Rect(0f, 0f, Screen.width, Screen.height);
 		// If the zone object is active, its first two children mark opposite corners. Child 0 is
 		// the bottom-left point and child 1 is the top-right point, giving x and y from child 0.
 		// If they are swapped, width and height come out negative.
-		bool activeSelf = this.m_camereZone && this.m_camereZone.activeSelf;
-		if (activeSelf)
+		if (this.m_camereZone && this.m_camereZone.activeSelf)
 		{
-			Vector3 position = this.m_camereZone.transform.GetChild(0).position;
-			Vector3 position2 = this.m_camereZone.transform.GetChild(1).position;
-			position = this.renderCamera.WorldToScreenPoint(position);
-			position2 = this.renderCamera.WorldToScreenPoint(position2);
-			rect.x = position.x;
-			rect.y = position.y;
-			rect.width = position2.x - position.x;
-			rect.height = position2.y - position.y;
+			Vector3 bottomLeft = this.m_camereZone.transform.GetChild(0).position;
+			Vector3 topRight = this.m_camereZone.transform.GetChild(1).position;
+			bottomLeft = this.renderCamera.WorldToScreenPoint(bottomLeft);
+			topRight = this.renderCamera.WorldToScreenPoint(topRight);
+			rect.x = bottomLeft.x;
+			rect.y = bottomLeft.y;
+			rect.width = topRight.x - bottomLeft.x;
+			rect.height = topRight.y - bottomLeft.y;
 		}
 		else
 		{
 			// Without a zone, the rect is centred on this object's screen position and shifted by
 			// captureOffset in pixels.
-			Vector3 vector2 = this.renderCamera.WorldToScreenPoint(base.transform.position);
-			rect.x = vector2.x - vector.x / 2f + this.captureOffset.x;
-			rect.y = vector2.y - vector.y / 2f + this.captureOffset.y;
-			rect.size = vector;
+			Vector3 screenPos = this.renderCamera.WorldToScreenPoint(base.transform.position);
+			rect.x = screenPos.x - sizeInPixels.x / 2f + this.captureOffset.x;
+			rect.y = screenPos.y - sizeInPixels.y / 2f + this.captureOffset.y;
+			rect.size = sizeInPixels;
 		}
 		Texture2D texture2D = this.CaptureCamera(this.renderCamera, rect);
-		bool flag = capture;
-		if (flag)
+		if (capture)
 		{
-			bool flag2 = this.outPutSprites != null;
-			if (flag2)
+			if (this.outPutSprites != null)
 			{
 				// All outputs share one texture. Sprites get a centred pivot, and the sprite size
 				// depends on the default pixels per unit.
-				Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), Vector2.one * 0.5f);
+				Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), Vector2.one * 0.5f);
 				foreach (SpriteRenderer spriteRenderer in this.outPutSprites)
 				{
 					spriteRenderer.sprite = sprite;
 					// Scaling multiplies the current localScale, so it must run once. scaleOnce
 					// blocks it until ClearAllCaptureTarget resets it.
-					bool flag3 = !this.scaleOnce;
-					if (flag3)
+					if (!this.scaleOnce)
 					{
 						Vector3 localScale = spriteRenderer.transform.localScale;
-						localScale.x *= (float)Native2dScreenUtil.GetScreenWidth() * 100f / (float)Screen.width;
-						localScale.y *= (float)Native2dScreenUtil.GetScreenHeight() * 100f / (float)Screen.height;
+						localScale.x *= Native2dScreenUtil.GetScreenWidth() * 100f / Screen.width;
+						localScale.y *= Native2dScreenUtil.GetScreenHeight() * 100f / Screen.height;
 						spriteRenderer.transform.localScale = localScale;
 					}
 				}
 			}
-			bool flag4 = this.outPutSprite != null;
-			if (flag4)
+			if (this.outPutSprite != null)
 			{
 				Debug.Log("======outPutSprite not null=======");
-				Sprite sprite2 = Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), Vector2.one * 0.5f);
-				this.outPutSprite.sprite = sprite2;
-				bool flag5 = !this.scaleOnce;
-				if (flag5)
+				Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), Vector2.one * 0.5f);
+				this.outPutSprite.sprite = sprite;
+				if (!this.scaleOnce)
 				{
-					Vector3 localScale2 = this.outPutSprite.transform.localScale;
-					localScale2.x *= (float)Native2dScreenUtil.GetScreenWidth() * 100f / (float)Screen.width;
-					localScale2.y *= (float)Native2dScreenUtil.GetScreenHeight() * 100f / (float)Screen.height;
-					this.outPutSprite.transform.localScale = localScale2;
+					Vector3 localScale = this.outPutSprite.transform.localScale;
+					localScale.x *= Native2dScreenUtil.GetScreenWidth() * 100f / Screen.width;
+					localScale.y *= Native2dScreenUtil.GetScreenHeight() * 100f / Screen.height;
+					this.outPutSprite.transform.localScale = localScale;
 				}
 			}
-			bool flag6 = this.outPutPainters != null;
-			if (flag6)
+			if (this.outPutPainters != null)
 			{
 				foreach (RenderTexturePainter renderTexturePainter in this.outPutPainters)
 				{
 					renderTexturePainter.sourceTexture = texture2D;
-					bool flag7 = !this.scaleOnce;
-					if (flag7)
+					if (!this.scaleOnce)
 					{
-						Vector3 localScale3 = renderTexturePainter.transform.localScale;
-						localScale3.x *= (float)Native2dScreenUtil.GetScreenWidth() * 100f / (float)Screen.width;
-						localScale3.y *= (float)Native2dScreenUtil.GetScreenHeight() * 100f / (float)Screen.height;
-						renderTexturePainter.transform.localScale = localScale3;
+						Vector3 localScale = renderTexturePainter.transform.localScale;
+						localScale.x *= Native2dScreenUtil.GetScreenWidth() * 100f / Screen.width;
+						localScale.y *= Native2dScreenUtil.GetScreenHeight() * 100f / Screen.height;
+						renderTexturePainter.transform.localScale = localScale;
 					}
 				}
 			}
-			bool flag8 = this.outPutPainter != null;
-			if (flag8)
+			if (this.outPutPainter != null)
 			{
 				this.outPutPainter.sourceTexture = texture2D;
-				bool flag9 = !this.scaleOnce;
-				if (flag9)
+				if (!this.scaleOnce)
 				{
-					Vector3 localScale4 = this.outPutPainter.transform.localScale;
-					localScale4.x *= (float)Native2dScreenUtil.GetScreenWidth() * 100f / (float)Screen.width;
-					localScale4.y *= (float)Native2dScreenUtil.GetScreenHeight() * 100f / (float)Screen.height;
-					this.outPutPainter.transform.localScale = localScale4;
+					Vector3 localScale = this.outPutPainter.transform.localScale;
+					localScale.x *= Native2dScreenUtil.GetScreenWidth() * 100f / Screen.width;
+					localScale.y *= Native2dScreenUtil.GetScreenHeight() * 100f / Screen.height;
+					this.outPutPainter.transform.localScale = localScale;
 				}
 			}
 			// This is set only when capture is true, so percentage checks never use up the
@@ -257,9 +245,9 @@ public class ScreenCaptureRect : MonoBehaviour
 	/// </summary>
 	private Texture2D CaptureCamera(Camera camera, Rect rect)
 	{
-		Rect rect2 = new Rect();
-		rect2.size = new Vector2((float)Screen.width, (float)Screen.height);
-		RenderTexture renderTexture = new RenderTexture((int)rect2.width, (int)rect2.height, 0);
+		Rect screenRect = new Rect();
+		screenRect.size = new Vector2(Screen.width, Screen.height);
+		RenderTexture renderTexture = new RenderTexture((int)screenRect.width, (int)screenRect.height, 0);
 		Graphics.SetRenderTarget(renderTexture);
 		// The clear colour is transparent white, so anything not drawn reads as alpha 0. This is
 		// what the opaque-pixel count relies on.
