@@ -20,7 +20,7 @@ public class JuiceGame : BasePopManager
 
     private string[] names = new string[] { "apple", "avocados", "banana", "cherry", "kiwifruit", "lemon", "orange", "strawberry", "watermelon"};
 
-    private List<int> randoms = new List<int>();
+    private List<int> chosenFruits = new List<int>();
 
     private UGUIDrag curDrag = null;
 
@@ -83,11 +83,11 @@ public class JuiceGame : BasePopManager
     {
         // Picks three fruit indexes into names; the chosen fruits are the only ones that get
         // tooltips and are accepted by the bowl.
-        randoms = GameHelper.Instance.GetRandom(3, 0, names.Length);
+        chosenFruits = GameHelper.Instance.GetRandom(3, 0, names.Length);
         for (int i = 0; i < 3; i++)
         {
-            small[i].sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["fruit_middle_" + names[randoms[i]]] as Sprite;
-            content.Find(names[randoms[i]]).GetComponent<CollisionTriggerTool>().IsShowToolTips = true;
+            small[i].sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["fruit_middle_" + names[chosenFruits[i]]];
+            content.Find(names[chosenFruits[i]]).GetComponent<CollisionTriggerTool>().IsShowToolTips = true;
             Sequence seq = DOTween.Sequence();
             seq.Append(small[i].transform.DOScale(1.5f, 0.5f));
             seq.Append(small[i].transform.DOScale(1, 0.5f));
@@ -96,15 +96,15 @@ public class JuiceGame : BasePopManager
 
         // The first matching rule wins, so with kiwifruit (4) and cherry (3) together the juice is
         // green, not red.
-        if (randoms.Contains(4))
+        if (chosenFruits.Contains(4))
             colorName = "green";
-        else if(randoms.Contains(1))
+        else if(chosenFruits.Contains(1))
             colorName = "lgreen";
-        else if(randoms.Contains(3) || randoms.Contains(7) || randoms.Contains(8))
+        else if(chosenFruits.Contains(3) || chosenFruits.Contains(7) || chosenFruits.Contains(8))
             colorName = "red";
-        else if(randoms.Contains(2) || randoms.Contains(5))
+        else if(chosenFruits.Contains(2) || chosenFruits.Contains(5))
             colorName = "yellow";
-        else if (randoms.Contains(6))
+        else if (chosenFruits.Contains(6))
             colorName = "orange"; 
     }
 
@@ -151,16 +151,16 @@ public class JuiceGame : BasePopManager
         curDrag.BackPosition();
         curDrag.GetComponent<CollisionTriggerTool>().IsShowToolTips = false;
         Indicators.Instance.removeIndicators();
-        // Only a fruit still in randoms is accepted; removing it stops the same fruit counting
+        // Only a fruit still in chosenFruits is accepted; removing it stops the same fruit counting
         // twice.
-        for (int i = 0; i < randoms.Count; i++)
+        for (int i = 0; i < chosenFruits.Count; i++)
         {
-            if (names[randoms[i]] == curDrag.name)
+            if (names[chosenFruits[i]] == curDrag.name)
             {
-                inBowl[fruitIndex].sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["fruit_small_" + names[randoms[i]]+"_s"] as Sprite;
+                inBowl[fruitIndex].sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["fruit_small_" + names[chosenFruits[i]]+"_s"];
                 inBowl[fruitIndex].enabled = true;
                 
-                randoms.RemoveAt(i);
+                chosenFruits.RemoveAt(i);
                 fruitIndex++;
                 // With three fruits in the bowl the blender becomes clickable and the arrow shows.
                 if (fruitIndex == 3)
@@ -203,10 +203,10 @@ public class JuiceGame : BasePopManager
         for (int i = 0; i < 40; i++)
         {
             yield return new WaitForSeconds(0.1f);
-            mix.sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["mix" + (i % 3 + 1)] as Sprite; 
+            mix.sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["mix" + (i % 3 + 1)]; 
         }
 
-        mix.sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["juice_" + colorName + "_mix"] as Sprite;
+        mix.sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["juice_" + colorName + "_mix"];
         Sequence seq = DOTween.Sequence();
         seq.Append(lid.transform.DOBlendableLocalMoveBy(new Vector2(116, 0), 0.3f));
         seq.Append(lid.transform.DOBlendableLocalMoveBy(new Vector2(0, -168), 0.5f)).OnComplete(delegate
@@ -243,15 +243,15 @@ public class JuiceGame : BasePopManager
             mix.enabled = false;
             blender.GetComponent<UGUIDrag>().BackPosition();
             mix.transform.localPosition = mixPosition;
-            mix.sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["mix1"] as Sprite;
+            mix.sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["mix1"];
 
             // Offset places the pouring cup above and to the right of the target cup.
             pourCup.transform.localPosition = cups[index].transform.localPosition+new Vector3(55, 150, 0);
             pourCup.enabled = true;
             pourLiquid.enabled = true;
 
-            pourCup.sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["juice_" + colorName + "_pour_cup"] as Sprite;
-            pourLiquid.sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["juice_" + colorName + "_pour1"] as Sprite;
+            pourCup.sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["juice_" + colorName + "_pour_cup"];
+            pourLiquid.sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["juice_" + colorName + "_pour1"];
 
             AudioManager.Instance.PlaySoundEffect("sounds/levels/level1/pour1", 1, 0, true);
             Pour();
@@ -273,7 +273,7 @@ public class JuiceGame : BasePopManager
 
     private void Pour()
     {
-        juices[index].sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["juice_" + colorName + "_juice"] as Sprite;
+        juices[index].sprite = ResManager.Instance.GetAsset("levels/level5/juice_game.xml").sprites["juice_" + colorName + "_juice"];
         juices[index].transform.DOBlendableLocalMoveBy(new Vector2(0, 75), 3).OnComplete(delegate
         {
             pourCup.enabled = false;

@@ -91,9 +91,9 @@ public class JuiceLayer : BasePopManager
 			}
 
 			curDrag.GetComponent<Image>().enabled = false;
-			water.sprite = ResManager.Instance.GetAsset("levels/level2/level2_use.xml").sprites["water_" + index] as Sprite;
+			water.sprite = ResManager.Instance.GetAsset("levels/level2/level2_use.xml").sprites["water_" + index];
 			bottle.transform.eulerAngles = new Vector3(0, 0, 0);
-			bottle.sprite = ResManager.Instance.GetAsset("levels/level2/level2_use.xml").sprites["guozhi_" + index + "_1"] as Sprite;
+			bottle.sprite = ResManager.Instance.GetAsset("levels/level2/level2_use.xml").sprites["guozhi_" + index + "_1"];
 			bottle.enabled = true;
 			bottle.transform.DOBlendableLocalRotateBy(new Vector3(0, 0, 90), 1).OnComplete(ChangeTexture);
 		}
@@ -102,7 +102,7 @@ public class JuiceLayer : BasePopManager
 	private void ChangeTexture()
 	{
 		AudioManager.Instance.PlaySoundEffect("sounds/levels/level1/pour1", 1, 0, true);
-        liquid.sprite = ResManager.Instance.GetAsset("levels/level2/level2_use.xml").sprites["shuiliu_" + index + "_1"] as Sprite;
+        liquid.sprite = ResManager.Instance.GetAsset("levels/level2/level2_use.xml").sprites["shuiliu_" + index + "_1"];
 		liquid.enabled = true;
 		water.transform.DOBlendableLocalMoveBy(new Vector2(0, 150), 3.5f).OnComplete(PourEnd);
 
@@ -114,7 +114,7 @@ public class JuiceLayer : BasePopManager
 		// Four frames, guozhi_n_2 to guozhi_n_5, 0.2 s apart while pouring.
 		for (int i = 0; i < 4; i++)
 		{
-			bottle.sprite = ResManager.Instance.GetAsset("levels/level2/level2_use.xml").sprites["guozhi_" + index + "_" + (i + 2)] as Sprite;
+			bottle.sprite = ResManager.Instance.GetAsset("levels/level2/level2_use.xml").sprites["guozhi_" + index + "_" + (i + 2)];
 			yield return new WaitForSeconds(0.2f);
 		}
 	}

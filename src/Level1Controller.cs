@@ -74,25 +74,25 @@ public class Level1Controller : LevelController
         curCollider = cups[i].GetComponent<CollisionTriggerTool>().currentCollider;
         removeCollider(curCollider);
         Destroy(cups[i].gameObject);
-        Spine.Slot cup1 = waters[i].skeleton.FindSlot("1/1");
-        if (cup1 != null)
+        Spine.Slot cupSlot = waters[i].skeleton.FindSlot("1/1");
+        if (cupSlot != null)
         {
-            cup1.a = 1;
+            cupSlot.a = 1;
         }
-        Spine.Slot cup2 = waters[i].skeleton.FindSlot("1/water1");
-        if (cup2 != null)
+        Spine.Slot waterSlot = waters[i].skeleton.FindSlot("1/water1");
+        if (waterSlot != null)
         {
-            cup2.a = 1;
+            waterSlot.a = 1;
         }
         waters[i].AnimationState.SetAnimation(0, "药水倒入", false).Complete += cupDone;
     }
 
     void cupDone(Spine.TrackEntry trackEntry)
     {
-        Spine.Slot cup1 = waters[indexCup].skeleton.FindSlot("1/1");
-        if (cup1 != null)
+        Spine.Slot cupSlot = waters[indexCup].skeleton.FindSlot("1/1");
+        if (cupSlot != null)
         {
-            cup1.a = 0;
+            cupSlot.a = 0;
         }
         // With no cups left, the pour animations give way to stirring.
         if (cupList.Count == 0)
@@ -136,12 +136,12 @@ public class Level1Controller : LevelController
 
     IEnumerator playPour2Sound()
     {
-        yield return new WaitForSeconds((float)1.1);
+        yield return new WaitForSeconds(1.1f);
         AudioManager.Instance.PlaySoundEffect("sounds/levels/level1/pour2");
     }
     IEnumerator playPour1Sound()
     {
-        yield return new WaitForSeconds((float)0.3f);
+        yield return new WaitForSeconds(0.3f);
         AudioManager.Instance.PlaySoundEffect("sounds/levels/level1/pour1");
     }
     void putWaterOut(Spine.TrackEntry trackEntry)

@@ -67,9 +67,9 @@ public class Level2Controller : LevelController
 		protected override Sprite getSprite(int index){
 		// Looks the sprite up by choosName, not by index. index only matters when the fallback to
 		// the base sprite is used.
-		Sprite s = ResManager.Instance.GetAsset("levels/level2/level2_use.xml",ResManager.AssetPath.StreamingAssets).sprites[choosName];
-     		if (s) {
-				return s;
+		Sprite sprite = ResManager.Instance.GetAsset("levels/level2/level2_use.xml",ResManager.AssetPath.StreamingAssets).sprites[choosName];
+     		if (sprite) {
+				return sprite;
 		}
 			return base.getSprite (index);
 		}
@@ -90,15 +90,15 @@ public class Level2Controller : LevelController
 
 			} else {
 				//处理其他icecream可交互的item
-				Sprite[] ss = new Sprite[8];
-				string[] names = new string[ss.Length];
-				for (int i = 0; i < ss.Length; i++) {
+				Sprite[] sprites = new Sprite[8];
+				string[] names = new string[sprites.Length];
+				for (int i = 0; i < sprites.Length; i++) {
 					// Banner sprites run from _1 to _8, and names get "_2_" added. Every one of
 					// the eight keys must be in the sheet.
-					ss [i] = ResManager.Instance.GetAsset ("levels/level2/level2_banner2.xml", ResManager.AssetPath.StreamingAssets).sprites [choosName + "_" + (i + 1)];
+					sprites [i] = ResManager.Instance.GetAsset ("levels/level2/level2_banner2.xml", ResManager.AssetPath.StreamingAssets).sprites [choosName + "_" + (i + 1)];
 					names [i] = choosName + "_2_" + (i + 1);
 				}
-				scrollView2.setData (ss,names);
+				scrollView2.setData (sprites,names);
 				changeScrollView ();
 			}
 		}
@@ -136,13 +136,13 @@ public class Level2Controller : LevelController
 		cream.sprite = ResManager.Instance.GetAsset ("levels/level2/level2_use.xml", ResManager.AssetPath.StreamingAssets).sprites ["cream_1"];
 		// Ticks the juice item at once. It needs choosName to still be "guozhi" here.
 		addDone ();
-		Sprite[] ss = new Sprite[8];
-		string[] names = new string[ss.Length];
-		for (int i = 0; i < ss.Length; i++) {
-			ss [i] = ResManager.Instance.GetAsset ("levels/level2/level2_banner2.xml", ResManager.AssetPath.StreamingAssets).sprites ["cream_" + (i + 1)];
+		Sprite[] sprites = new Sprite[8];
+		string[] names = new string[sprites.Length];
+		for (int i = 0; i < sprites.Length; i++) {
+			sprites [i] = ResManager.Instance.GetAsset ("levels/level2/level2_banner2.xml", ResManager.AssetPath.StreamingAssets).sprites ["cream_" + (i + 1)];
 			names [i] = "cream_2_" + (i + 1);
 		}
-		scrollView2.setData (ss,names);
+		scrollView2.setData (sprites,names);
 
 		//下一个scroll
 		showSecondScrollView ();
@@ -275,8 +275,8 @@ public class Level2Controller : LevelController
 			go.name = "done";
 			Image img = go.AddComponent<Image> ();
 			Texture2D texture = Resources.Load<Texture2D> ("levels/gougou");
-			Sprite s2 = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
-			img.sprite = s2;
+			Sprite tickSprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
+			img.sprite = tickSprite;
 			img.SetNativeSize ();
 			img.transform.SetParent (image.transform);
 			img.transform.localScale = Vector3.one;

@@ -65,14 +65,14 @@ public class Level2Layer : LevelLayer
 			cream.sprite = ResManager.Instance.GetAsset("levels/level2/level2_use.xml",ResManager.AssetPath.StreamingAssets).sprites["cream_"+index];
 		}
 
-			string[] words = new string[]{"sounds/levels/level2/choose/1" ,
+			string[] sounds = new string[]{"sounds/levels/level2/choose/1" ,
 			"sounds/levels/level2/choose/2",
 			"sounds/levels/level2/choose/3",
 			"sounds/levels/level2/choose/4",
 			"sounds/levels/level2/choose/5"};
 			// A random choice sound plays for every click, even one whose name matches no
 			// category.
-			playRandomSound (words);
+			playRandomSound (sounds);
 
 	}
 

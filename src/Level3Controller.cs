@@ -37,10 +37,10 @@ public class Level3Controller : LevelController
 
     protected override Sprite getSprite(int index)
     {
-        string temp = choosName;
+        string spriteName = choosName;
         if (choosName == "fendi")
         {
-            temp = "sponge";
+            spriteName = "sponge";
         }
         else if (choosName == "soap")
         {
@@ -48,14 +48,14 @@ public class Level3Controller : LevelController
             // sound.
             if (soapIndex == 2)
             {
-                temp = "tower";
-                soundPath = AudioManager.Instance.PlayMusic("Tools/swab", 0.3f, true, false, true);
+                spriteName = "tower";
+                soundGuid = AudioManager.Instance.PlayMusic("Tools/swab", 0.3f, true, false, true);
             }
             else {
-                soundPath=AudioManager.Instance.PlayMusic("sounds/levels/level3/bubble", 1f, true, false, true);
+                soundGuid=AudioManager.Instance.PlayMusic("sounds/levels/level3/bubble", 1f, true, false, true);
             }
         }
-        Sprite sp = ResManager.Instance.GetAsset("levels/level3/level3_use.xml", ResManager.AssetPath.StreamingAssets).sprites[temp];
+        Sprite sp = ResManager.Instance.GetAsset("levels/level3/level3_use.xml", ResManager.AssetPath.StreamingAssets).sprites[spriteName];
         if (sp)
         {
             return sp;
@@ -233,15 +233,15 @@ public class Level3Controller : LevelController
                     {
                         mask.showMaskGraphic = true;
                         progressBar.enabled = true;
-                        foreach (ScrollViewItem ss in scrollView1.getItems())
+                        foreach (ScrollViewItem item in scrollView1.getItems())
                         {
-                            if (!ss.isEnabled())
+                            if (!item.isEnabled())
                             {
-                                cantUse.Add(ss);
+                                cantUse.Add(item);
                             }
                             else
                             {
-                                ss.setEnabled(false);
+                                item.setEnabled(false);
                             }
                         }
                         scrollView1.setItemEnabled(1, true);
@@ -300,8 +300,8 @@ public class Level3Controller : LevelController
         else
         {
             // Dress-up categories show 5 options in the second list. Makeup shows 8.
-            int index = 5;
-            Sprite[] sprites = new Sprite[index];
+            int optionCount = 5;
+            Sprite[] sprites = new Sprite[optionCount];
             string[] tnames = new string[sprites.Length];
             for (int i = 0; i < sprites.Length; i++)
             {
@@ -372,7 +372,7 @@ public class Level3Controller : LevelController
                 first = true;
             }
             // Stops the looping bubble or towel sound that getSprite started when the drag began.
-            AudioManager.Instance.StopMusicByGUID(soundPath);
+            AudioManager.Instance.StopMusicByGUID(soundGuid);
         }
     }
 
@@ -402,29 +402,29 @@ public class Level3Controller : LevelController
     int allDone;
     void addDone()
     {
-        // imagee stays null if no first-list item has the name choosName, and the Find call below
+        // itemImage stays null if no first-list item has the name choosName, and the Find call below
         // would then throw.
-        Image imagee = null;
-        foreach (ScrollViewItem ss in scrollView1.getItems())
+        Image itemImage = null;
+        foreach (ScrollViewItem item in scrollView1.getItems())
         {
-            if (ss.name == choosName)
+            if (item.name == choosName)
             {
-                imagee = ss.GetComponent<Image>();
+                itemImage = item.GetComponent<Image>();
             }
         }
         // The "done" child marks a task as already counted, so a repeated pick can't raise allDone
         // twice. Next appears once allDone reaches the first list's item count.
-        if (!imagee.transform.Find("done"))
+        if (!itemImage.transform.Find("done"))
         {
             allDone++;
-            GameObject dad = new GameObject();
-            dad.name = "done";
-            Image image = dad.AddComponent<Image>();
+            GameObject doneMark = new GameObject();
+            doneMark.name = "done";
+            Image image = doneMark.AddComponent<Image>();
             Texture2D texture = Resources.Load<Texture2D>("levels/gougou");
             Sprite spr = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             image.sprite = spr;
             image.SetNativeSize();
-            image.transform.SetParent(imagee.transform);
+            image.transform.SetParent(itemImage.transform);
             image.transform.localScale = Vector3.one;
             image.transform.localPosition = new Vector2(30, -30);
             if (allDone == scrollView1.getItems().Count)
@@ -440,13 +440,13 @@ public class Level3Controller : LevelController
         setBack(null);
 
         yield return new WaitForSeconds(0.5f);
-        string[] name = new string[] { "hair", "glass", "top", "bottom", "shoes" };
-        Sprite[] ss = new Sprite[5];
-        for (int i = 0; i < ss.Length; i++)
+        string[] names = new string[] { "hair", "glass", "top", "bottom", "shoes" };
+        Sprite[] sprites = new Sprite[5];
+        for (int i = 0; i < sprites.Length; i++)
         {
-            ss[i] = ResManager.Instance.GetAsset("levels/level3/level3_banner1.xml", ResManager.AssetPath.StreamingAssets).sprites[name[i]];
+            sprites[i] = ResManager.Instance.GetAsset("levels/level3/level3_banner1.xml", ResManager.AssetPath.StreamingAssets).sprites[names[i]];
         }
-        scrollView1.setData(ss, name);
+        scrollView1.setData(sprites, names);
         showFirstScrollView();
 
         isFirstShow = true;
@@ -462,16 +462,16 @@ public class Level3Controller : LevelController
             return;
         }
         Transform prefab = Resources.Load<Transform>("prefeb/MakeBubble");
-        Transform ins = Instantiate(prefab) as Transform;
-        ins.SetParent(parent);
+        Transform bubble = Instantiate(prefab);
+        bubble.SetParent(parent);
         Vector3 locScale = prefab.localScale * Random.Range(0.5f, 0.6f);
-        ins.DOScale(locScale, 0.25f);
-        ins.position = worldPos;
-        ins.position = new Vector3(ins.position.x, ins.position.y, 0);    
+        bubble.DOScale(locScale, 0.25f);
+        bubble.position = worldPos;
+        bubble.position = new Vector3(bubble.position.x, bubble.position.y, 0);    
         // The bar moves 4 units right per bubble, so a full lather moves it 280 units. It is reset
         // to -285 when the towel phase starts.
         progressBar.transform.localPosition += new Vector3(4, 0f);
-        m_Bubbles.Add(ins);
+        m_Bubbles.Add(bubble);
         if (m_Bubbles.Count >= 70)
         {
             Sprite spr = ResManager.Instance.GetAsset("levels/level3/level3_banner1.xml", ResManager.AssetPath.StreamingAssets).sprites["maojin"];
@@ -481,7 +481,7 @@ public class Level3Controller : LevelController
             // Once the 70th bubble is added, the soap phase switches to the towel: the first list
             // is replaced by the single "maojin" item, the bar is reset to its start and soapIndex
             // becomes 2 so later drags remove bubbles.
-            AudioManager.Instance.StopMusicByGUID(soundPath);
+            AudioManager.Instance.StopMusicByGUID(soundGuid);
             destroyMoveSprite();
             soapIndex = 2;
             first = true;
@@ -501,7 +501,7 @@ public class Level3Controller : LevelController
         else {
             progressBar.enabled = false;
             mask.showMaskGraphic = false;
-            AudioManager.Instance.StopMusicByGUID(soundPath);
+            AudioManager.Instance.StopMusicByGUID(soundGuid);
             AudioManager.Instance.PlaySoundEffect("sounds/levels/level3/choose/7");
             AudioManager.Instance.PlaySoundEffect("UI/magic");
             showUGUIParticle("prefeb/smallParticle", GameObject.Find("Canvas/collisionLayer").transform, curCollider.transform.localPosition);
@@ -512,13 +512,13 @@ public class Level3Controller : LevelController
             // Re-enables every first-list item, then disables again the ones that were disabled
             // before the soap began, and turns the soap slot off so it can't be picked a second
             // time.
-            foreach (ScrollViewItem ss in scrollView1.getItems())
+            foreach (ScrollViewItem item in scrollView1.getItems())
             {
-                ss.setEnabled(true);
+                item.setEnabled(true);
             }
-            foreach (ScrollViewItem ss in cantUse)
+            foreach (ScrollViewItem item in cantUse)
             {
-                ss.setEnabled(false);
+                item.setEnabled(false);
             }
             scrollView1.setItemEnabled(1, false);
         }
@@ -542,5 +542,5 @@ public class Level3Controller : LevelController
     }
 
     List<ScrollViewItem> cantUse = new List<ScrollViewItem>();
-    string soundPath = string.Empty;
+    string soundGuid = string.Empty;
 }

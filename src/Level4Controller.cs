@@ -261,11 +261,11 @@ public class Level4Controller : LevelController
     void addDone()
     {
         Image item = null;
-        foreach (ScrollViewItem item1 in scrollView1.getItems())
+        foreach (ScrollViewItem viewItem in scrollView1.getItems())
         {
-            if (item1.name == choosName)
+            if (viewItem.name == choosName)
             {
-                item = item1.GetComponent<Image>();
+                item = viewItem.GetComponent<Image>();
             }
         }
         // A tick child marks the item as done, so a repeated completion counts once. If no item

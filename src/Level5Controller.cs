@@ -120,12 +120,12 @@ public class Level5Controller : LevelController
             // must end in a single digit 1–3.
             int index = int.Parse(curCollider.name.Substring(curCollider.name.Length - 1));
 
-            List<object> a = new List<object>();
-            Notification b = new Notification();
-            a.Add(index);
+            List<object> datas = new List<object>();
+            Notification notifi = new Notification();
+            datas.Add(index);
 
-            b.setGameDatas(a);
-            SingleTon<NotificationCenter>.Instance.postNotificationEvent("OnBroomUse", b);
+            notifi.setGameDatas(datas);
+            SingleTon<NotificationCenter>.Instance.postNotificationEvent("OnBroomUse", notifi);
             StartCoroutine(OnBroomEnded());
         }
         else if (choosName == "flamingo")
@@ -145,12 +145,12 @@ public class Level5Controller : LevelController
             // meats, and drop 4 completes the task.
             bbqTotal++;
 
-            List<object> a = new List<object>();
-            Notification b = new Notification();
-            a.Add(bbqTotal);
+            List<object> datas = new List<object>();
+            Notification notifi = new Notification();
+            datas.Add(bbqTotal);
 
-            b.setGameDatas(a);
-            SingleTon<NotificationCenter>.Instance.postNotificationEvent("OnBBQUse", b);
+            notifi.setGameDatas(datas);
+            SingleTon<NotificationCenter>.Instance.postNotificationEvent("OnBBQUse", notifi);
             if (bbqTotal == 1)
             {
                 hand.GetComponent<Image>().enabled = true;
@@ -281,11 +281,11 @@ public class Level5Controller : LevelController
     void addDone()
     {
         Image item = null;
-        foreach (ScrollViewItem item1 in scrollView1.getItems())
+        foreach (ScrollViewItem viewItem in scrollView1.getItems())
         {
-            if (item1.name == choosName)
+            if (viewItem.name == choosName)
             {
-                item = item1.GetComponent<Image>();
+                item = viewItem.GetComponent<Image>();
             }
         }
         // Unlike Level 4, this tick does not count; progress is tracked by judge.

@@ -20,7 +20,7 @@ public class Level5EndingController : LevelTextController
         mat.SetFloat("_Gray", 0.0f);
         AudioManager.Instance.PlayBgMusic("sounds/bg/lv5_2", true, true);
     }
-    private float delta = 0.0f;
+    private float grayAmount = 0.0f;
     protected override void initText()
     {
         words = new string[]{"Oh, Thomas is here! He is walking towards me and smiling?! So... he remembers?! Oh God! I’m so happy.",
@@ -63,10 +63,10 @@ public class Level5EndingController : LevelTextController
             // Index 0 gives "h1", 1 gives "h2", 2 gives "h3".
             string path = "levels/level5/h" + (index + 1);
 
-            Texture2D textures = Resources.Load<Texture2D>(path);
-            Sprite s = Sprite.Create(textures, new Rect(0, 0, textures.width, textures.height), new Vector2(0.5f, 0.5f));
+            Texture2D texture = Resources.Load<Texture2D>(path);
+            Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 
-            background.sprite = s;
+            background.sprite = sprite;
 
 				// After the last first-page line the flashback starts and later calls follow the
 				// second-page rules.
@@ -81,10 +81,10 @@ public class Level5EndingController : LevelTextController
             {
                 string path = "levels/level5/h4";
 
-                Texture2D textures = Resources.Load<Texture2D>(path);
-                Sprite s = Sprite.Create(textures, new Rect(0, 0, textures.width, textures.height), new Vector2(0.5f, 0.5f));
+                Texture2D texture = Resources.Load<Texture2D>(path);
+                Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 
-                background.sprite = s;
+                background.sprite = sprite;
             }
             else if (index ==3)
             {
@@ -102,44 +102,44 @@ public class Level5EndingController : LevelTextController
     private IEnumerator StartRemember()
     {
         yield return new WaitForSeconds(1.0f);
-        while (delta<1)
+        while (grayAmount<1)
         {
             // 20 steps of 0.05 every 0.05 s, about one second; the value can pass 1 by float
             // error, so it is clamped after.
-            delta += 0.05f;
-            mat.SetFloat("_Gray", delta);
+            grayAmount += 0.05f;
+            mat.SetFloat("_Gray", grayAmount);
             yield return new WaitForSeconds(0.05f);
         }
-        delta = 1.0f;
-        mat.SetFloat("_Gray", delta);
+        grayAmount = 1.0f;
+        mat.SetFloat("_Gray", grayAmount);
         string path = string.Empty;
-        Texture2D textures = null;
-        Sprite s = null;
+        Texture2D texture = null;
+        Sprite sprite = null;
         for (int i = 0;i<4;i++)
         {
             path = "levels/level5/" + (i + 1);
-            textures = Resources.Load<Texture2D>(path);
-            s = Sprite.Create(textures, new Rect(0, 0, textures.width, textures.height), new Vector2(0.5f, 0.5f));
+            texture = Resources.Load<Texture2D>(path);
+            sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 
-            background.sprite = s;
+            background.sprite = sprite;
 
 			yield return new WaitForSeconds (1.5f);
         }
 
         path = "levels/level5/h3";
-        textures = Resources.Load<Texture2D>(path);
-        s = Sprite.Create(textures, new Rect(0, 0, textures.width, textures.height), new Vector2(0.5f, 0.5f));
-        background.sprite = s;
+        texture = Resources.Load<Texture2D>(path);
+        sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+        background.sprite = sprite;
 
-        while (delta > 0)
+        while (grayAmount > 0)
         {
             // 25 steps of 0.04, about one second back to colour, clamped to 0 after.
-            delta -= 0.04f;
-            mat.SetFloat("_Gray", delta);
+            grayAmount -= 0.04f;
+            mat.SetFloat("_Gray", grayAmount);
             yield return new WaitForSeconds(0.04f);
         }
-        delta = 0.0f;
-        mat.SetFloat("_Gray", delta);
+        grayAmount = 0.0f;
+        mat.SetFloat("_Gray", grayAmount);
 
         words = new string[]{"You! You are Elissa! I remember! You fell… I didn’t catch you.\nYou… You are a mermaid!",
             "Thomas! ",

@@ -71,16 +71,16 @@ public class Level5Layer : LevelLayer
         }
         // Distance each garbage and the broom slide: 5, 6 or 4 units for index 1, 2 or 3, both
         // over 5 s so they move together.
-        float x =6;
+        float slideDistance =6;
         if (index==1)
         {
-            x =5;
+            slideDistance =5;
         }
         else if(index ==3)
         {
-            x = 4;
+            slideDistance = 4;
         }
-        garbages[index - 1].transform.DOBlendableLocalMoveBy(new Vector2(x, 0), 5f);  
-        broom.transform.DOBlendableLocalMoveBy(new Vector2(x, 0), 5f);
+        garbages[index - 1].transform.DOBlendableLocalMoveBy(new Vector2(slideDistance, 0), 5f);  
+        broom.transform.DOBlendableLocalMoveBy(new Vector2(slideDistance, 0), 5f);
     }
 }

@@ -62,7 +62,7 @@ public class Level6Controller: LevelController
     /// Releasing the drill stops its loop; a new contact restarts it only at the next multiple of
     /// 25.
     /// </summary>
-    private void OnEndDragAction(UGUIDrag d, PointerEventData pd)
+    private void OnEndDragAction(UGUIDrag drag, PointerEventData eventData)
     {
         AudioManager.Instance.StopMusicByGUID(soundName);
     }
@@ -70,10 +70,10 @@ public class Level6Controller: LevelController
     #region 选图片
     protected override Sprite getSprite(int index)
     {
-        Sprite ss= ResManager.Instance.GetAsset("levels/level6/level6_use.xml").sprites[choosName];
-        if (ss)
+        Sprite sprite= ResManager.Instance.GetAsset("levels/level6/level6_use.xml").sprites[choosName];
+        if (sprite)
         {
-            return ss;
+            return sprite;
         }
         else
         {
@@ -277,11 +277,11 @@ public class Level6Controller: LevelController
     /// Makes an Image from the normalImage prefab. With no parent it goes under the root "Canvas",
     /// at unit scale and the sprite's native size.
     /// </summary>
-    private Image createImage(Sprite ss, Transform parent = null)
+    private Image createImage(Sprite sprite, Transform parent = null)
     {
         Image _image = Resources.Load<Image>("prefeb/normalImage");
         _image = GameObject.Instantiate<Image>(_image);
-        _image.sprite = ss;
+        _image.sprite = sprite;
         if (parent)
         {
             _image.transform.SetParent(parent);

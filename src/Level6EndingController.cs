@@ -52,12 +52,12 @@ public class Level6EndingController : LevelTextController
 
         AudioManager.Instance.PlaySoundEffect("UI/Type", 1.0f, 0, true);
 
-        var words = "Now Elissa has become a real human girl. Thomas also remembers her. What will happen between them? Can a mermaid and a human really live happily ever after? Stay tuned for the next episode of Mermaid Love Story...";
+        var endWords = "Now Elissa has become a real human girl. Thomas also remembers her. What will happen between them? Can a mermaid and a human really live happily ever after? Stay tuned for the next episode of Mermaid Love Story...";
 
         // Types one more character every 0.018 s, so a 200 character text takes about 3.6 s.
-        for (int i = 0; i < words.Length; i++)
+        for (int i = 0; i < endWords.Length; i++)
         {
-            endText.text = words.Substring(0, i + 1);
+            endText.text = endWords.Substring(0, i + 1);
             yield return new WaitForSeconds(0.018f);
         }
         yield return new WaitForSeconds(0.2f);

@@ -104,13 +104,13 @@ public class Level6Layer : LevelLayer
     {
         // Stage 0..2 becomes 1..3, giving names like "crystal_crystal2_4" for stage 2 of variant
         // 4.
-        int _index = (int)no.getGameDatas()[0]+1;
-        diamond.sprite = ResManager.Instance.GetAsset("levels/level6/level6_use.xml").sprites["crystal_crystal" + _index+"_"+ crystalIndex];
+        int stage = (int)no.getGameDatas()[0]+1;
+        diamond.sprite = ResManager.Instance.GetAsset("levels/level6/level6_use.xml").sprites["crystal_crystal" + stage+"_"+ crystalIndex];
 
        
     
         // Stage 3 is the final drilled look, so the crystal is then placed on the necklace.
-        if(_index == 3)
+        if(stage == 3)
         {
             StartCoroutine(PutDiamond());
         }

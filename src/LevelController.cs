@@ -190,7 +190,7 @@ public class LevelController : BaseLayer {
         AppConfigs.judgeMapLock();
         showUnityParticle("prefeb/particles_finishlevel",canvas,new Vector3(0f,-561f,1f));
         AudioManager.Instance.PlaySoundEffect("UI/magic",1f,0f,true);
-        StartCoroutine(change());
+        StartCoroutine(postSceneDoneAfterDelay());
 
     }
 
@@ -203,7 +203,7 @@ public class LevelController : BaseLayer {
         SingleTon<NotificationCenter>.Instance.postNotificationEvent("OnSceneDone");
     }
 
-    IEnumerator change()
+    IEnumerator postSceneDoneAfterDelay()
     {
         // The wait lets the finish particles and sound play before the scene is left.
         yield return new WaitForSeconds(2f);
@@ -228,9 +228,9 @@ public class LevelController : BaseLayer {
 	{
         base.OnDestroy();
 		// Textures made for Spine slots are not owned by any asset, so they are freed here.
-		foreach(var tt in _cache.Values)
+		foreach(var texture in _cache.Values)
 		{
-			Texture.DestroyImmediate(tt);
+			Texture.DestroyImmediate(texture);
 		}
 	}
 
@@ -354,7 +354,7 @@ public class LevelController : BaseLayer {
 	{
 		// Loading is asynchronous, so the slot may change again before this callback runs; the
 		// last callback to finish wins.
-		ResManager.Instance.LoadTexture2DFromStreamingAsset(path + ".png", tt =>
+		ResManager.Instance.LoadTexture2DFromStreamingAsset(path + ".png", texture =>
 			{
 				if (_cache.ContainsKey(slot))
 				{
@@ -363,9 +363,9 @@ public class LevelController : BaseLayer {
 					Texture.DestroyImmediate(_cache[slot]);
 				}
 
-				SingleTon<GameHelper>.Instance.CreateAttachmentByTexture(slot, tt);
+				SingleTon<GameHelper>.Instance.CreateAttachmentByTexture(slot, texture);
 
-				_cache[slot] = tt;
+				_cache[slot] = texture;
 			}, linear: true, mipmaps: true);
 	}
 

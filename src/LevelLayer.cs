@@ -13,9 +13,9 @@ public class LevelLayer : BaseLayer
 	protected override void OnDestroy()
 	{
         base.OnDestroy();
-		foreach(var tt in _cache.Values)
+		foreach(var texture in _cache.Values)
 		{
-			Texture.DestroyImmediate(tt);
+			Texture.DestroyImmediate(texture);
 		}
 	}
 
@@ -28,7 +28,7 @@ public class LevelLayer : BaseLayer
         print("path = _______"+path);
         
         // Same per-slot texture caching as in LevelController.
-        ResManager.Instance.LoadTexture2DFromStreamingAsset(path + ".png", tt =>
+        ResManager.Instance.LoadTexture2DFromStreamingAsset(path + ".png", texture =>
         {        
 
             if (_cache.ContainsKey(slot))
@@ -36,9 +36,9 @@ public class LevelLayer : BaseLayer
                 Texture.DestroyImmediate(_cache[slot]);
             }
 
-            SingleTon<GameHelper>.Instance.CreateAttachmentByTexture(slot, tt);
+            SingleTon<GameHelper>.Instance.CreateAttachmentByTexture(slot, texture);
 
-            _cache[slot] = tt;
+            _cache[slot] = texture;
 
         }, linear: true, mipmaps: true);
 	}

@@ -61,13 +61,13 @@ public class LevelTextController : BaseLayer
     /// </summary>
     protected void CreateAttachmentByTexture(Slot slot, string path)
     {
-        ResManager.Instance.LoadTexture2DFromStreamingAsset(path + ".png", tt => {
+        ResManager.Instance.LoadTexture2DFromStreamingAsset(path + ".png", texture => {
             if (_cache.ContainsKey(slot))
             {
                 DestroyImmediate(_cache[slot]);
             }
-            SingleTon<GameHelper>.Instance.CreateAttachmentByTexture(slot, tt);
-            _cache[slot] = tt;
+            SingleTon<GameHelper>.Instance.CreateAttachmentByTexture(slot, texture);
+            _cache[slot] = texture;
 
         }, true, true, null, true);
 
@@ -89,9 +89,9 @@ public class LevelTextController : BaseLayer
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        foreach(var ss in _cache.Values)
+        foreach(var texture in _cache.Values)
         {
-            DestroyImmediate(ss);
+            DestroyImmediate(texture);
         }
     }
     protected virtual void jumpToNextScene()
