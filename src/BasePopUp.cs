@@ -34,7 +34,7 @@ public class BasePopUp : BasePopManager
 
         if (animType != AnimType.None)
         {
-            StartCoroutine(doAction());
+            StartCoroutine(hideBeforeShow());
         }
 
         Messenger.AddListener("event_unlock_content", OnUnlockContents);
@@ -56,7 +56,7 @@ public class BasePopUp : BasePopManager
     /// Puts the container in its hidden state (above the screen or at zero scale) before the show
     /// animation.
     /// </summary>
-    IEnumerator doAction()
+    IEnumerator hideBeforeShow()
     {
         if (animType == AnimType.TopToCenter)
         {
@@ -80,7 +80,7 @@ public class BasePopUp : BasePopManager
     /// Brings the container back to the centre or full scale; with a scaleCenter it also travels
     /// from that point back home.
     /// </summary>
-    IEnumerator doActionBack()
+    IEnumerator playShowAnimation()
     {
         if (animType == AnimType.TopToCenter)
         {
@@ -107,7 +107,7 @@ public class BasePopUp : BasePopManager
         OnStart();
         if (animType != AnimType.None)
         {
-            StartCoroutine(doActionBack());
+            StartCoroutine(playShowAnimation());
         }
 
         OnShow();
@@ -186,7 +186,7 @@ public class BasePopUp : BasePopManager
     /// </summary>
     public static T Show<T>(string name, Transform scaleCenter = null)
     {
-        Transform popupWindow = Instantiate(Resources.Load<Transform>(name)) as Transform;
+        Transform popupWindow = Instantiate(Resources.Load<Transform>(name));
         GameObject canvas = GameObject.Find("Canvas");
         popupWindow.SetParent(canvas.transform);
         popupWindow.localScale = Vector3.one;

@@ -76,10 +76,10 @@ public class ConfirmPopUpController : MonoBehaviour
         // Disabling the component and every child Button makes later YES or NO clicks do nothing,
         // so the callback runs only once.
         this.enabled = false;
-        Button[] cbs = this.GetComponentsInChildren<Button>();
-        foreach (var cb in cbs)
+        Button[] buttons = this.GetComponentsInChildren<Button>();
+        foreach (var button in buttons)
         {
-            cb.enabled = false;
+            button.enabled = false;
         }
 
         AudioManager.Instance.PlaySoundEffect("UI/pop_up_close", 1, 0.5f, true);

@@ -33,13 +33,13 @@ public class Indicators : MonoBehaviour
             prefabName = "prefeb/ToolTips";
         }
         ToolTips toolTipsPrefab = Resources.Load<ToolTips> (prefabName);
-        var itemOutLine = Instantiate (toolTipsPrefab) as ToolTips;
-        itemOutLine.transform.SetParent(transform, false);
+        var toolTip = Instantiate (toolTipsPrefab);
+        toolTip.transform.SetParent(transform, false);
         // FACE_DEFAULT uses the overload without a direction.
         if (dire == ToolTips.Direction.FACE_DEFAULT) {
-            itemOutLine.showIndicator (pos, name);
+            toolTip.showIndicator (pos, name);
         } else {
-            itemOutLine.showIndicator (pos, dire, name);
+            toolTip.showIndicator (pos, dire, name);
         }
     }
 

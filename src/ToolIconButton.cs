@@ -45,7 +45,7 @@ public class ToolIconButton : MonoBehaviour, IPointerClickHandler
     }
 
     private Toggle m_tg;
-    private bool m_tg_default;
+    private bool m_tgLastIsOn;
     private Image m_lockImg;
     public Vector2 lockImgPos;
     public float lockImgScale = 1f;
@@ -57,7 +57,7 @@ public class ToolIconButton : MonoBehaviour, IPointerClickHandler
         if (m_tg)
         {
             m_tg.onValueChanged.AddListener(OnToggleChange);
-            m_tg_default = m_tg.isOn;
+            m_tgLastIsOn = m_tg.isOn;
 
         }
 
@@ -197,14 +197,14 @@ public class ToolIconButton : MonoBehaviour, IPointerClickHandler
         m_lockImg = null;
     }
 
-    void OnToggleChange(bool flag)
+    void OnToggleChange(bool isOn)
     {
         // Fires only on an off-to-on change. Setting isOn to true again, or switching off, does
         // not fire.
-        if (flag && m_tg_default != flag)
+        if (isOn && m_tgLastIsOn != isOn)
         {
             onClickEvent.Invoke();
         }
-        m_tg_default = flag;
+        m_tgLastIsOn = isOn;
     }
 }

@@ -265,11 +265,11 @@ public class UIEffect : Effect
             Vector3 endPos = m_targetPos;
             Vector3 offset = m_targetPos - m_appearPos;
             endPos = m_targetPos + new Vector3(offset.x * 0.1f, offset.y * 0.1f, 0);
-            Sequence s = DOTween.Sequence();
-            s.Append(effectTarget.DOMove(m_targetPos, tweenTime).SetEase(easeShow));
-            s.Append(effectTarget.DOMove(endPos, 0.2f));
-            s.Append(effectTarget.DOMove(m_targetPos, 0.1f));
-            s.Play().OnComplete(() =>
+            Sequence sequence = DOTween.Sequence();
+            sequence.Append(effectTarget.DOMove(m_targetPos, tweenTime).SetEase(easeShow));
+            sequence.Append(effectTarget.DOMove(endPos, 0.2f));
+            sequence.Append(effectTarget.DOMove(m_targetPos, 0.1f));
+            sequence.Play().OnComplete(() =>
             {
                 showEnd();
             });

@@ -205,8 +205,8 @@ public class TouchScrollRect : ScrollRect, IPointerClickHandler
                 else
                 {
                     Texture2D tex = Resources.Load<Texture2D>(itemBgPath);
-                    Sprite t = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-                    bg.sprite = t;
+                    Sprite bgSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+                    bg.sprite = bgSprite;
                 }
             }
         }
@@ -342,8 +342,8 @@ public class TouchScrollRect : ScrollRect, IPointerClickHandler
             // After a drag, only a release under 12 pixels from the start counts as a click.
             if (isInDrag)
             {
-                Vector3 distance = eventData.position;
-                if (Vector3.Distance(distance, beginPosition) < 12f)
+                Vector3 releasePosition = eventData.position;
+                if (Vector3.Distance(releasePosition, beginPosition) < 12f)
                 {
                     judgeClick(eventData);
                 }
