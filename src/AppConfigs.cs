@@ -97,9 +97,9 @@ public class AppConfigs
     /// <summary>
     /// Stores the head level and saves right away; any int is accepted as it is.
     /// </summary>
-    public static void setHeadLevel(int inx){
+    public static void setHeadLevel(int level){
       
-        PlayerPrefs.SetInt(headLevel, inx);
+        PlayerPrefs.SetInt(headLevel, level);
         PlayerPrefs.Save();
     } 
     #endregion

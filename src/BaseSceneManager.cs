@@ -39,7 +39,7 @@ public class BaseSceneManager : MonoBehaviour
     DynamicAsset[] preloadDyAssets = null;
     [Tooltip("面板中有DynamicAsset脚本的物体的父节点 如Canva（自动遍历父节点下所有节点并动态显示）")]
     public GameObject[] showObject = null;
-    List<DynamicAsset> textList = new List<DynamicAsset>();
+    List<DynamicAsset> dynamicAssetList = new List<DynamicAsset>();
 
     protected virtual void Start()
     {
@@ -69,12 +69,12 @@ public class BaseSceneManager : MonoBehaviour
             }
             else
             {
-                List<ResManager.Asset> temp = new List<ResManager.Asset>();
+                List<ResManager.Asset> cacheList = new List<ResManager.Asset>();
                 for (int i = 0; i < url.Length; i++)
                 {
-                    temp.Add(new ResManager.Asset(url[i], type[i], ResManager.AssetPath.StreamingAssets, false));
+                    cacheList.Add(new ResManager.Asset(url[i], type[i], ResManager.AssetPath.StreamingAssets, false));
                 }
-                cacheAssets = temp.ToArray();
+                cacheAssets = cacheList.ToArray();
                 if (cacheAssets != null && cacheAssets.Length > 0)
                 {
                     ResManager.Instance.LoadGroup(cacheAssets, CacheLoaded);
@@ -170,8 +170,8 @@ public class BaseSceneManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// Collects DynamicAsset components under every showObject root into textList; results
-    /// accumulate across calls because textList is never cleared.
+    /// Collects DynamicAsset components under every showObject root into dynamicAssetList; results
+    /// accumulate across calls because dynamicAssetList is never cleared.
     /// </summary>
     void SetAssetsInChild()
     {
@@ -182,10 +182,10 @@ public class BaseSceneManager : MonoBehaviour
                 if (item)
                 {
                     preloadDyAssets = item.GetComponentsInChildren<DynamicAsset>();
-                    textList.AddRange(preloadDyAssets);
+                    dynamicAssetList.AddRange(preloadDyAssets);
                 }
             }
-            preloadDyAssets = textList.ToArray();
+            preloadDyAssets = dynamicAssetList.ToArray();
         }
     }
 

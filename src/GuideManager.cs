@@ -16,10 +16,10 @@ public class GuideManager : BaseSceneManager
     /// <summary>
     /// "map" until Jump2NextScene sets "level", so AfterCacheLoaded knows which scene to open.
     /// </summary>
-    private string jname = "map";
+    private string jumpTarget = "map";
     protected override void AfterCacheLoaded()
     {
-        if (jname == "map")
+        if (jumpTarget == "map")
         {
             UnityEngine.SceneManagement.SceneManager.LoadScene("MapScene");
 
@@ -50,7 +50,7 @@ public class GuideManager : BaseSceneManager
     }
     private void Jump2NextScene(Notification nofification)
     {
-        jname = "level";
+        jumpTarget = "level";
 
         string[] resourcePath = null;
 

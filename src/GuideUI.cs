@@ -117,8 +117,8 @@ public class GuideUI : BaseLayer
         SpriteRenderer back = backGround.GetComponent<SpriteRenderer>();
         string url = "guide/g" + levelNum;
         Texture2D texture2d = Resources.Load<Texture2D>(url);
-        Sprite s = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0.5f, 0.5f));
-        back.sprite = s;
+        Sprite sprite = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0.5f, 0.5f));
+        back.sprite = sprite;
 
         // Level 1 is never locked; other levels are locked unless GetUnlockAllLevelByHours grants
         // the timed unlock-all.
@@ -177,16 +177,16 @@ public class GuideUI : BaseLayer
                     SpriteRenderer back = backGround.GetComponent<SpriteRenderer>();
                     string url = "guide/g" + levelNum + "_1";
                     Texture2D texture2d = Resources.Load<Texture2D>(url);
-                    Sprite s = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0.5f, 0.5f));
-                    back.sprite = s;
+                    Sprite sprite = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0.5f, 0.5f));
+                    back.sprite = sprite;
                 }
                 else if (index == 4)
                 {
                     SpriteRenderer back = backGround.GetComponent<SpriteRenderer>();
                     string url = "guide/g" + levelNum + "_2";
                     Texture2D texture2d = Resources.Load<Texture2D>(url);
-                    Sprite s = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0.5f, 0.5f));
-                    back.sprite = s;
+                    Sprite sprite = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0.5f, 0.5f));
+                    back.sprite = sprite;
                 }
             }
             else if (levelNum != 6)
@@ -194,8 +194,8 @@ public class GuideUI : BaseLayer
                 string url = "guide/g" + levelNum + "_" + index;
                 SpriteRenderer back = backGround.GetComponent<SpriteRenderer>();
                 Texture2D texture2d = Resources.Load<Texture2D>(url);
-                Sprite s = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0.5f, 0.5f));
-                back.sprite = s;
+                Sprite sprite = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0.5f, 0.5f));
+                back.sprite = sprite;
             }
         }
     }

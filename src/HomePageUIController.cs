@@ -6,12 +6,12 @@ using UnityEngine;
 public class HomePageUIController : MonoBehaviour
 {
     public Transform playBtn;
-    Particle2DUGUI part;
+    Particle2DUGUI playParticle;
     public Transform logo;
     public AudioSource sound;
     void Start()
     {
-        part = playBtn.GetComponentInChildren<Particle2DUGUI>();
+        playParticle = playBtn.GetComponentInChildren<Particle2DUGUI>();
         // The logo drops 250 units in half a second, then bobs 10 units down and back every 4
         // seconds without end.
         logo.DOBlendableLocalMoveBy(new Vector2(0, -250), 0.5f, false).OnComplete(() =>
@@ -23,7 +23,7 @@ public class HomePageUIController : MonoBehaviour
             mySequence.Play();
         });
 
-        EventTriggerListener.Get(logo.gameObject).OnClick += delegate (GameObject a, UnityEngine.EventSystems.PointerEventData b)
+        EventTriggerListener.Get(logo.gameObject).OnClick += delegate (GameObject go, UnityEngine.EventSystems.PointerEventData eventData)
         {
             // Tapping the logo replays its sound, but never over a sound that is still playing.
             if (!sound.isPlaying)
@@ -51,14 +51,14 @@ public class HomePageUIController : MonoBehaviour
         // The intercept layer blocks further taps while the particles play. It is removed 1.5
         // seconds later, before the scene change is posted.
         SingleTon<GameHelper>.Instance.addInterceptLayer();
-        part.Play();
+        playParticle.Play();
         StartCoroutine(doNext());
     }
 
     IEnumerator doNext()
     {
         yield return new WaitForSeconds(1.5f);
-        part.gameObject.SetActive(false);
+        playParticle.gameObject.SetActive(false);
         SingleTon<GameHelper>.Instance.removeInterceptLayer();
         SingleTon<NotificationCenter>.Instance.postNotificationEvent("OnPlayClicked");
     }

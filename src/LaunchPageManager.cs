@@ -7,13 +7,13 @@ public class LaunchPageManager : BaseSceneManager
 
     protected override void Start()
     {
-        PluginManager.Instance.AddNetworkCheckCallBack(CallBack);
+        PluginManager.Instance.AddNetworkCheckCallBack(OnNetworkChecked);
     }
 
     /// <summary>
     /// The scene only moves on after the network check reports back, whatever message it sends.
     /// </summary>
-    private void CallBack(string msg)
+    private void OnNetworkChecked(string msg)
     {
         StartCoroutine(ChangeScene());
     }

@@ -62,13 +62,13 @@ public class MapUI : BaseLayer
     }
     private Particle2DUGUI showUGUIParticle(string path, Transform parent, Vector3 postion)
     {
-        Particle2DUGUI golayer = Resources.Load<Particle2DUGUI>(path);
-        golayer = Object.Instantiate<Particle2DUGUI>(golayer);
-        golayer.transform.SetParent(parent);
-        golayer.transform.localScale = Vector3.one;
-        golayer.rectTransform.localPosition = postion;
-        golayer.Play();
-        return golayer;
+        Particle2DUGUI particle = Resources.Load<Particle2DUGUI>(path);
+        particle = Object.Instantiate<Particle2DUGUI>(particle);
+        particle.transform.SetParent(parent);
+        particle.transform.localScale = Vector3.one;
+        particle.rectTransform.localPosition = postion;
+        particle.Play();
+        return particle;
     }
     void Update()
     {

@@ -97,14 +97,14 @@ public class NotificationCenter:SingleTon<NotificationCenter>
             List<string> tempName = new List<string>();
             List<NotificationDelegate> tempEvent = new List<NotificationDelegate>();
 
-            foreach (string name1 in names)
+            foreach (string registeredName in names)
             {
-                tempName.Add(name1);
+                tempName.Add(registeredName);
             }
 
-            foreach (NotificationDelegate nti in notifications)
+            foreach (NotificationDelegate registeredHandler in notifications)
             {
-                tempEvent.Add(nti);
+                tempEvent.Add(registeredHandler);
             }
 
             for (int i = 0; i < tempName.Count; i++)
@@ -112,13 +112,13 @@ public class NotificationCenter:SingleTon<NotificationCenter>
 
                 if (name == tempName[i])
                 {
-                    NotificationDelegate temp = tempEvent[i];
+                    NotificationDelegate handler = tempEvent[i];
 
-                    if (temp != null)
+                    if (handler != null)
                     {
-                        temp(currentNotifiction);
+                        handler(currentNotifiction);
 
-                        Debug.LogWarning("Post " + temp.Target + " " + temp.Method);
+                        Debug.LogWarning("Post " + handler.Target + " " + handler.Method);
                     }
                 }
             }

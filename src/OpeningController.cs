@@ -63,11 +63,11 @@ public class OpeningController : MonoBehaviour
     }
 
 
-    void changeTexture(Sprite ss)
+    void changeTexture(Sprite sprite)
     {
         // background must carry a SpriteRenderer.
         SpriteRenderer srend = background.GetComponent<SpriteRenderer>();
-        srend.sprite = ss;
+        srend.sprite = sprite;
     }
     void onTextDone(bool allDone, int index)
     {
